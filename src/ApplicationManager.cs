@@ -107,6 +107,7 @@ public class ApplicationManager : Singleton<ApplicationManager> {
         // Uses GameControl without a null check, so Start throws if "Game/GameController" is
         // missing.
         App.GameControl.SetFaceBookData();
+        m_StateManager.Change(STATE.MENU);
 	}
 
 	void OnApplicationQuit()

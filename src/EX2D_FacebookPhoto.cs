@@ -63,6 +63,8 @@ public class EX2D_FacebookPhoto: MonoBehaviour {
         }
     }
 
+    public exSprite PhotoSprite { get { return m_Sprite; } }
+
     public string UID {
         get { return m_UID; }
     }

@@ -356,7 +356,7 @@ public class EX2D_ScrollView : MonoBehaviour
 					mLocatorTransform.Translate(deltaPositionSum);
 				}
 			}
-			else if(ScrollType == EX2D_ScrollView_ScrollType.Free)
+			else if(ScrollType == EX2D_ScrollView_ScrollType.Bounce)
 			{
 				Vector3 originPos = mLocatorTransform.transform.localPosition;
 				Vector3 anchorPos = originPos;

@@ -349,7 +349,7 @@ public class GameManager : Singleton<GameManager>
 		_mainCamera.transform.rotation = Quaternion.Euler( 0.0f , 0.0f , 0.0f );
 
 		_state = State.Title ;
-		if( App.State.CurrentStateNo != GameController.State.GameMain )
+		if( App.State.CurrentStateNo != ApplicationManager.STATE.GAME )
 		{
 			PlayBGM(Bgm.Title);
 		}
@@ -1270,7 +1270,7 @@ public class GameManager : Singleton<GameManager>
 		while (_slopeList.Count <= 1)
             UpdateSlope(true);
 		bool is_upper = UnityEngine.Random.Range(0 , 2) == 0;
-		_slopeList[1].pile = is_upper? Slope.Pile.Top : Slope.Pile.Bottom ;
+		_slopeList[1].pile = is_upper? Slope.Pile.Upper : Slope.Pile.Lower ;
 		
 		if (time.x > 0)
 		{
@@ -1294,7 +1294,7 @@ public class GameManager : Singleton<GameManager>
 		while (_slopeList.Count <= 1)
 			UpdateSlope(true);
 		bool is_upper = UnityEngine.Random.Range(0 , 2) == 0;
-		_slopeList[1].block = is_upper? Slope.Block.Top : Slope.Block.Bottom ;
+		_slopeList[1].block = is_upper? Slope.Block.Upper : Slope.Block.Lower ;
 		
 		if (timer > 0)
 		{

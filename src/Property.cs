@@ -12,6 +12,7 @@ public static class Property {
 	public static string DEVELOPMENT_API_URL = "http://stg.game-api.example/";
 	public static string PRODUCTION_API_URL = "http://game-api.example/";
 	public static string SAVE_VERSION = "10011";
+	public const int FALSE = 0;
 	
 	public static bool release = true;
 	public static SystemLanguage language = SystemLanguage.English;

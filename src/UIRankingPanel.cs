@@ -29,7 +29,7 @@ public class UIRankingPanel : MonoBehaviour
     private UISprite				m_ThirdRankSprite;
 
     [SerializeField]
-    private FacebookPhoto		    m_FbPhoto         = null;
+    private EX2D_FacebookPhoto		m_FbPhoto         = null;
 
     [SerializeField]
     private EX2D_FacebookPhoto		m_FbPhotoEx       = null;

@@ -241,7 +241,7 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		internal static void Reset() { next.Clear(); pressed.Clear(); }
 		internal static void BeginFrame() { pressed = new List<string>(next); next.Clear(); }
-		public static bool Button(Rect r, string caption) { return pressed.Contains(caption); }
+		public static bool Button(Rect r, string caption) { return pressed.Remove(caption); }
 	}
 
 	public static class Gizmos

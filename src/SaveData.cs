@@ -34,8 +34,24 @@ public static class SaveData
 		/// </summary>
 		public int CurrentRankingPoint = RankingController.ERROR_SCORE;
 
-		// 名前登録を一度聞いたか
-		public bool RegisterFlag = false;
+		private bool m_RegisterFlag = false;
+
+		/// <summary>
+		/// Whether the name dialog has been offered; kept at once, so it is offered only once even
+		/// when it is cancelled.
+		/// </summary>
+		public bool RegisterFlag
+		{
+			get
+			{
+				return m_RegisterFlag;
+			}
+			set
+			{
+				m_RegisterFlag = value;
+				PlayerPrefs.SetInt(Property.SaveVersion() + "RegisterFlag", value ? 1 : 0);
+			}
+		}
 
 		public TRACK_RECORD TrackRecord = TRACK_RECORD.NONE;
 	}

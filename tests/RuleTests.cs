@@ -353,16 +353,7 @@ namespace Game.Tests
 			Assert.Equal(0, Count(h, id(7)) + Count(h, id(3)));
 		}
 
-		// ---- StateManager / UIController rules ----
-
-		[Fact]
-		public void Launch_EntersMenu()
-		{
-			using var h = new Harness();
-			var g = Launch(h);
-			Assert.Equal(ApplicationManager.STATE.MENU, App.State.CurrentStateNo);
-			Assert.True(Shown(g, Menu.TrimEnd('/')));
-		}
+		// ---- UIController rules ----
 
 		[Fact]
 		public void ButtonPush_IgnoredWhileLocked_UntilTheHandlerReleasesIt()

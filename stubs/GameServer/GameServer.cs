@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -131,33 +130,7 @@ namespace Stubs
 					uint c = x == 0 || y == 0 || x == w - 1 || y == h - 1 ? (rgb >> 1) & 0x7F7F7F : rgb;
 					raw[o] = (byte)(c >> 16); raw[o + 1] = (byte)(c >> 8); raw[o + 2] = (byte)c; raw[o + 3] = 255;
 				}
-			var z = new MemoryStream();
-			using (var d = new ZLibStream(z, CompressionLevel.Optimal, true)) d.Write(raw, 0, raw.Length);
-			var png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			var ihdr = new byte[13];
-			BigEndian(ihdr, 0, (uint)w); BigEndian(ihdr, 4, (uint)h); ihdr[8] = 8; ihdr[9] = 6;
-			Chunk(png, "IHDR", ihdr);
-			Chunk(png, "IDAT", z.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		static void BigEndian(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
-
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			var b = new byte[data.Length + 12];
-			BigEndian(b, 0, (uint)data.Length);
-			Encoding.ASCII.GetBytes(type, 0, 4, b, 4);
-			data.CopyTo(b, 8);
-			uint crc = 0xFFFFFFFF;
-			for (int i = 4; i < data.Length + 8; i++) {
-				crc ^= b[i];
-				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-			}
-			BigEndian(b, data.Length + 8, ~crc);
-			s.Write(b, 0, b.Length);
+			return UnityEngine.Texture2D.Png(w, h, raw, true);
 		}
 	}
 }

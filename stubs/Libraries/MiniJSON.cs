@@ -42,10 +42,8 @@ namespace MiniJSON
 	}
 }
 
+// the game only names this namespace in a using
 namespace Facebook.MiniJSON
 {
-	public static class Json
-	{
-		public static object Deserialize(string json) { return global::MiniJSON.Json.Deserialize(json); }
-	}
+	static class Json { }
 }

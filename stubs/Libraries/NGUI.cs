@@ -88,14 +88,13 @@ public class UIButtonMessage : MonoBehaviour
 	}
 }
 
-/// Lays out its active children in cells, row by row (Horizontal) or column by column (Vertical),
-/// maxPerLine to a line (0: one line); sorted orders them by name first.
+/// Lays out its active children in cells, in one row (Horizontal) or one column (Vertical); sorted orders them
+/// by name first.
 public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool sorted = false;
@@ -108,14 +107,10 @@ public class UIGrid : MonoBehaviour
 		foreach (Transform t in transform)
 			if (t.gameObject.activeSelf) list.Add(t);
 		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		int x = 0, y = 0;
-		foreach (Transform t in list)
+		for (int i = 0; i < list.Count; i++)
 		{
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+			float z = list[i].localPosition.z;
+			list[i].localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0f, z) : new Vector3(0f, -cellHeight * i, z);
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace Stubs
 		{
 			EngineHost.Print("FacebookNative." + name + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a is string ? "\"" + a + "\"" : a)) + ")");
 			if (EngineHost.Offline) {
-				if (error != null) Send(error, "The Internet connection appears to be offline.");
+				Send(error, "The Internet connection appears to be offline.");
 				return false;
 			}
 			if (!Session) {

@@ -9,7 +9,6 @@ namespace Stubs
 	public class NativePlugin
 	{
 		readonly HashSet<string> installed;
-		public bool AdsEnabled;
 
 		public NativePlugin(IEnumerable<string> installedPackages) { installed = new HashSet<string>(installedPackages ?? new string[0]); }
 
@@ -31,11 +30,7 @@ namespace Stubs
 
 		public void SNSTrackPageView(string page) { EngineHost.Print("Native.SNSTrackPageView(\"" + page + "\")"); }
 
-		public void enableAds(bool enable)
-		{
-			AdsEnabled = enable;
-			EngineHost.Print("Native.enableAds(" + enable + ")");
-		}
+		public void enableAds(bool enable) { EngineHost.Print("Native.enableAds(" + enable + ")"); }
 
 		public void ProcessKillCommit() { EngineHost.Print("Native.ProcessKillCommit()"); }
 	}

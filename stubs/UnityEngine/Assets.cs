@@ -7,7 +7,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture : Object
 	{
@@ -42,23 +42,22 @@ namespace UnityEngine
 		static int BigEndian(byte[] b, int i) { return (b[i] << 24) | (b[i + 1] << 16) | (b[i + 2] << 8) | b[i + 3]; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 
 		public byte[] EncodeToPNG()
 		{
 			if (png != null && BigEndian(png, 16) == width && BigEndian(png, 20) == height) return (byte[])png.Clone();
-			bool alpha = format == TextureFormat.RGBA32 || format == TextureFormat.ARGB32 || format == TextureFormat.ARGB4444;
-			int bpp = alpha ? 4 : 3;
+			bool alpha = format == TextureFormat.RGBA32;
+			return Png(width, height, new byte[(1 + width * (alpha ? 4 : 3)) * height], alpha);
+		}
+		// A PNG of w x h 8-bit RGB or RGBA pixels from its rows (each a filter byte and the row's bytes); also the game server's.
+		internal static byte[] Png(int w, int h, byte[] rows, bool alpha)
+		{
 			MemoryStream raw = new MemoryStream();
-			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-			{
-				byte[] row = new byte[1 + width * bpp];
-				for (int y = 0; y < height; y++) z.Write(row, 0, row.Length);
-			}
+			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true)) z.Write(rows, 0, rows.Length);
 			MemoryStream o = new MemoryStream();
 			o.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 }, 0, 8);
 			byte[] ihdr = new byte[13];
-			PutBigEndian(ihdr, 0, width); PutBigEndian(ihdr, 4, height);
+			PutBigEndian(ihdr, 0, w); PutBigEndian(ihdr, 4, h);
 			ihdr[8] = 8; ihdr[9] = (byte)(alpha ? 6 : 2);
 			Chunk(o, "IHDR", ihdr);
 			Chunk(o, "IDAT", raw.ToArray());
@@ -66,28 +65,20 @@ namespace UnityEngine
 			return o.ToArray();
 		}
 		static void PutBigEndian(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
-		static uint[] crcTable;
 		static void Chunk(Stream o, string type, byte[] data)
 		{
-			if (crcTable == null)
-			{
-				crcTable = new uint[256];
-				for (uint n = 0; n < 256; n++)
-				{
-					uint c = n;
-					for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
-					crcTable[n] = c;
-				}
-			}
-			byte[] head = new byte[8];
-			PutBigEndian(head, 0, data.Length);
-			for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
+			byte[] b = new byte[data.Length + 12];
+			PutBigEndian(b, 0, data.Length);
+			for (int i = 0; i < 4; i++) b[4 + i] = (byte)type[i];
+			data.CopyTo(b, 8);
 			uint crc = 0xFFFFFFFF;
-			for (int i = 4; i < 8; i++) crc = crcTable[(crc ^ head[i]) & 0xFF] ^ (crc >> 8);
-			foreach (byte b in data) crc = crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
-			byte[] tail = new byte[4];
-			PutBigEndian(tail, 0, (int)(crc ^ 0xFFFFFFFF));
-			o.Write(head, 0, 8); o.Write(data, 0, data.Length); o.Write(tail, 0, 4);
+			for (int i = 4; i < data.Length + 8; i++)
+			{
+				crc ^= b[i];
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			PutBigEndian(b, data.Length + 8, (int)~crc);
+			o.Write(b, 0, b.Length);
 		}
 	}
 
@@ -120,10 +111,8 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material m_Material;
 		[NonSerialized] bool m_Instanced;
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Material material
 		{
 			get
@@ -138,18 +127,12 @@ namespace UnityEngine
 	}
 	public class MeshRenderer : Renderer { }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
 
 	[RequireComponent(typeof(MeshRenderer))]
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize;
-		public float characterSize = 1;
-		public TextAnchor anchor;
-		public TextAlignment alignment;
 	}
 
 	public struct LayerMask
@@ -167,7 +150,6 @@ namespace UnityEngine
 	}
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 	}
 
@@ -175,15 +157,11 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
 		{
 			hit = new RaycastHit();
@@ -198,7 +176,7 @@ namespace UnityEngine
 				bool miss = false;
 				for (int i = 0; i < 3 && !miss; i++)
 				{
-					float lo = b.center[i] - Math.Abs(b.size[i]) / 2, hi = b.center[i] + Math.Abs(b.size[i]) / 2;
+					float hi = Math.Abs(b.size[i]) / 2, lo = -hi;
 					if (Math.Abs(d[i]) < 1e-9f) { miss = o[i] < lo || o[i] > hi; continue; }
 					float t1 = (lo - o[i]) / d[i], t2 = (hi - o[i]) / d[i];
 					if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
@@ -206,7 +184,7 @@ namespace UnityEngine
 					miss = tmin > tmax;
 				}
 				if (miss || tmin > best || (hit.collider != null && tmin >= hit.distance)) continue;
-				hit = new RaycastHit { collider = b, distance = tmin, point = ray.GetPoint(tmin) };
+				hit = new RaycastHit { collider = b, distance = tmin };
 				best = tmin;
 			}
 			return hit.collider != null;
@@ -217,8 +195,7 @@ namespace UnityEngine
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000;
-		public float depth;
+		public float nearClipPlane = 0.3f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public static Camera main
 		{
@@ -247,16 +224,13 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object
-	{
-		public float length { get { return 0; } }
-	}
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake = true;
+		public float volume = 1;
+		public bool loop;
 		[NonSerialized] bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = clip != null; }

@@ -13,26 +13,19 @@ namespace UnityEngine
 		public static float timeScale = 1;
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get; private set; }
-		internal static void Reset() { timeScale = 1; deltaTime = 0; time = 0; realtimeSinceStartup = 0; frameCount = 0; }
+		internal static void Reset() { timeScale = 1; deltaTime = 0; time = 0; }
 		internal static void Advance()
 		{
 			deltaTime = 1f / 60 * timeScale;
 			time += deltaTime;
-			realtimeSinceStartup += 1f / 60;
-			frameCount++;
 		}
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { EngineHost.Print(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { EngineHost.Print("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { EngineHost.Print("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { EngineHost.Print("Exception: " + e); }
 	}
 
@@ -47,10 +40,7 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position, deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -151,16 +141,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class TextAsset : Object
-	{
-		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
-	}
 	public class AsyncOperation : YieldInstruction { public bool isDone { get { return true; } } }
 
 	public static class Resources
 	{
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type type)
 		{
@@ -180,10 +164,6 @@ namespace UnityEngine
 				t.name = Path.GetFileName(path);
 				return t;
 			}
-			if (type.IsAssignableFrom(typeof(TextAsset)))
-				foreach (string ext in new[] { ".txt", ".json", ".bytes", ".xml" })
-					if (File.Exists(b + ext))
-						return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(b + ext), bytes = File.ReadAllBytes(b + ext) };
 			if (type == typeof(AudioClip))
 				foreach (string ext in new[] { ".wav", ".ogg", ".mp3" })
 					if (File.Exists(b + ext)) return new AudioClip { name = Path.GetFileName(path) };
@@ -237,8 +217,6 @@ namespace UnityEngine
 	{
 		internal static List<string> next = new List<string>();
 		static List<string> pressed = new List<string>();
-		public static int depth;
-		public static Color color = Color.white;
 		internal static void Reset() { next.Clear(); pressed.Clear(); }
 		internal static void BeginFrame() { pressed = new List<string>(next); next.Clear(); }
 		public static bool Button(Rect r, string caption) { return pressed.Remove(caption); }

@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.WWW / WWWForm: real HTTP GET/POST through HttpClient, finished when constructed;
+// Stand-in for UnityEngine.WWW: real HTTP GET through HttpClient, finished when constructed;
 // file:// reads a local file; hosts named in EngineHost.HostMap are sent to loopback.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -9,22 +8,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class WWWForm
-	{
-		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-		public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value)); }
-		public void AddField(string name, int value) { AddField(name, value.ToString()); }
-		public byte[] data
-		{
-			get
-			{
-				List<string> parts = new List<string>();
-				foreach (KeyValuePair<string, string> f in fields) parts.Add(WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value));
-				return Encoding.UTF8.GetBytes(string.Join("&", parts));
-			}
-		}
-	}
-
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
@@ -33,9 +16,7 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
 
-		public WWW(string url) : this(url, (byte[])null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data) { }
-		public WWW(string url, byte[] postData)
+		public WWW(string url)
 		{
 			this.url = url;
 			if (url.StartsWith("file://"))
@@ -52,13 +33,7 @@ namespace UnityEngine
 			if (EngineHost.Offline) { error = "Could not resolve host: " + uri.Host; return; }
 			try
 			{
-				HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri);
-				if (postData != null)
-				{
-					req.Content = new ByteArrayContent(postData);
-					req.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-				}
-				using (HttpResponseMessage res = client.Send(req))
+				using (HttpResponseMessage res = client.Send(new HttpRequestMessage(HttpMethod.Get, uri)))
 				{
 					MemoryStream m = new MemoryStream();
 					res.Content.ReadAsStream().CopyTo(m);

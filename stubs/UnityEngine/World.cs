@@ -1,5 +1,5 @@
 // Stand-in for the engine's player loop and serializer: object registry, activation, messages by name,
-// coroutines/Invoke, end-of-frame Destroy, Instantiate's deep copy and the serialised-field rules.
+// coroutines, end-of-frame Destroy, Instantiate's deep copy and the serialised-field rules.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,7 +56,7 @@ namespace UnityEngine
 						MonoBehaviour mb = c as MonoBehaviour;
 						if (mb == null || c.destroyed || !mb.m_Awoken) continue;
 						if (mb.enabled) Call(mb, "OnDisable");
-						StopCoroutines(mb, null, false);
+						StopCoroutines(mb, null);
 					}
 				}
 			}
@@ -148,7 +148,7 @@ namespace UnityEngine
 		static bool Ready(Coroutine co)
 		{
 			if (co.lastFrame >= frame) return false;
-			if (co.isInvoke || co.wait is WaitForSeconds) return Time.time >= co.until;
+			if (co.wait is WaitForSeconds) return Time.time >= co.until;
 			if (co.wait is Coroutine) return ((Coroutine)co.wait).done;
 			if (co.wait is WWW) return ((WWW)co.wait).isDone;
 			return true;
@@ -157,24 +157,15 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
-				if (co.done || co.owner.destroyed) { co.done = true; continue; }
-				if (!co.isInvoke && !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
-				if (!Ready(co)) continue;
-				if (!co.isInvoke) { Advance(co); continue; }
-				if (co.repeat >= 0) { co.until += co.repeat; co.lastFrame = frame; } else co.done = true;
-				MethodInfo m = FindMethod(co.owner.GetType(), co.methodName, 0);
-				if (m != null) Invoke(co.owner, m, null);
+				if (co.done || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
+				if (Ready(co)) Advance(co);
 			}
 			coroutines.RemoveAll(c => c.done);
 		}
-		internal static void StopCoroutines(MonoBehaviour mb, string name, bool invokes)
+		internal static void StopCoroutines(MonoBehaviour mb, string name)
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner == mb && co.isInvoke == invokes && (name == null || co.methodName == name)) co.done = true;
-		}
-		internal static void Invoke(MonoBehaviour mb, string name, float time, float repeat)
-		{
-			coroutines.Add(new Coroutine { owner = mb, methodName = name, isInvoke = true, until = Time.time + time, repeat = repeat, lastFrame = frame });
+				if (co.owner == mb && (name == null || co.methodName == name)) co.done = true;
 		}
 
 		// --- the frame ---
@@ -203,7 +194,6 @@ namespace UnityEngine
 			CallAll("Update");
 			RunCoroutines();
 			CallAll("LateUpdate");
-			GUI.depth = 0;
 			CallAll("OnGUI");
 			for (int pass = 0; pass < 10; pass++)
 			{

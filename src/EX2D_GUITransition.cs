@@ -58,6 +58,17 @@ public static class EX2D_GUITransition
 	
 	public static void FadeIn(GameObject aObject)
 	{
+		aObject.transform.localPosition = Vector3.zero;
+
+		exSprite[] sprites = aObject.GetComponentsInChildren<exSprite>(true); 
+		exSpriteBorder[] borders = aObject.GetComponentsInChildren<exSpriteBorder>(true); 
+
+		Hashtable args = iTween.Hash("from", 0f, "to", 1f, "time", 0.75f, "easetype", iTween.EaseType.linear, "onupdate", (System.Action<float>)((float val) =>
+		{
+			SetAlphaToExSprites(sprites, val);
+			SetAlphaToExBorders(borders, val);
+		}), "oncomplete", OnOpened);
+		iTween.ValueTo(aObject, args);
 	}
 	
 	public static void FadeOut(GameObject aObject)

@@ -313,9 +313,12 @@ namespace Game.Tests
 			Assert.Null(g.Find(R + "/Result"));
 			h.Run("gui DEBUG", "frames 600");
 			Assert.False(Property.auto);
-			string before = g.Dump(R + "/Result/Panel Rank/Label Rank");
-			h.Run("gui -");
-			Assert.NotEqual(before, g.Dump(R + "/Result/Panel Rank/Label Rank"));
+			h.Run("tap 170 760");   // the second "-" steps up from the first honour
+			Assert.Contains("\"Rookie\"", g.Dump(R + "/Result/Panel Rank/Label Rank"));
+			h.Run("tap 20 760");    // the first steps down
+			Assert.Contains("\"Beginner\"", g.Dump(R + "/Result/Panel Rank/Label Rank"));
+			h.Run("gui -");         // the caption presses the first: from the first honour it wraps to the last
+			Assert.Contains("\"The Unstoppable\"", g.Dump(R + "/Result/Panel Rank/Label Rank"));
 		}
 
 		[Fact]

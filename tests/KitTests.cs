@@ -65,6 +65,7 @@ namespace Game.Tests
 		static EX2D_Button Btn(KitPanel p, string name) { return p.transform.Find(name).GetComponent<EX2D_Button>(); }
 		static void Tap(Harness h, Vector3 p) { h.Run("tap " + p.x + " " + p.y); }
 		static void Press(Harness h, Vector3 p, int frames) { EngineHost.MouseDown(p); h.Game.Frames(frames); }
+		static void Move(Harness h, Vector3 p) { EngineHost.MouseMove(p); h.Game.Frames(1); }
 		static void Release(Harness h, Vector3 p) { EngineHost.MouseUp(p); h.Game.Frames(1); }
 
 		[Fact]
@@ -156,6 +157,10 @@ namespace Game.Tests
 			Assert.True(payload == null);
 			Assert.Equal(0f, s.color.a);
 			Assert.Equal(EX2D_GUIController.State.Closed, p.GetState());
+			p.Open("FadeIn");
+			h.Game.Frames(60);
+			Assert.Equal(EX2D_GUIController.State.Opened, p.GetState());
+			Assert.Equal(1f, s.color.a);
 		}
 
 		[Fact]
@@ -186,7 +191,7 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(144f, -240f, 0f), v.transform.localPosition);
 		}
 
-		// ---- the scroll view: 800x480 pages, three of them, behind the buttons ----
+		// ---- the scroll view: 320x480 pages, three of them, behind the buttons ----
 
 		static EX2D_ScrollView View(Harness h, EX2D_ScrollView_ScrollType type, List<int> pages, EX2D_ScrollView_Direction dir = EX2D_ScrollView_Direction.Horizontal)
 		{
@@ -201,7 +206,7 @@ namespace Game.Tests
 				v = go.AddComponent<EX2D_ScrollView>();
 				v.ScrollType = type;
 				v.direction = dir;
-				v.ScrollViewSize = new Vector2(800, 480);
+				v.ScrollViewSize = new Vector2(320, 480);
 				v.ScrollContentSize = new Vector2(1600, 1600);
 				v.MaxPage = 3;
 				v.CallBackPageScrolled = (sv, i) => pages.Add(i);
@@ -215,29 +220,26 @@ namespace Game.Tests
 		static Vector3 Content(EX2D_ScrollView v) { return v.transform.Find("ScrollViewContent").localPosition; }
 
 		[Fact]
-		public void Scroll_DragMovesContentAlongItsAxis_OnlyWhenStartedInsideTheView()
-		{
-			using var h = new Harness();
-			EX2D_ScrollView v = View(h, EX2D_ScrollView_ScrollType.Paging, new List<int>());
-			v.Scroll(Empty, new Vector3(-300, 50, 0));
-			Assert.Equal(new Vector3(-300, 0, 0), Content(v));
-			v.Scroll(A, new Vector3(-300, 0, 0));                   // on a button that is not the view's
-			v.Scroll(new Vector3(240, 50), new Vector3(-300, 0, 0));  // below the view
-			Assert.Equal(new Vector3(-300, 0, 0), Content(v));
-		}
-
-		[Fact]
-		public void Scroll_PagingSnapsToTheNearestPageOnRelease()
+		public void Scroll_DragThroughThePanelMovesContentAlongItsAxis_AndSnapsToTheNearestPageOnRelease()
 		{
 			using var h = new Harness();
 			List<int> pages = new List<int>();
 			EX2D_ScrollView v = View(h, EX2D_ScrollView_ScrollType.Paging, pages);
-			v.Scroll(Empty, new Vector3(-1300, 0, 0));
-			Release(h, Empty);
+			Vector3 left = Empty + new Vector3(-200, 50, 0);
+			Press(h, Empty, 1);
+			Move(h, left);
+			Assert.Equal(new Vector3(-200, 0, 0), Content(v));
+			Release(h, left);
 			h.Game.Frames(150);
-			Assert.Equal(2, v.CurrentPage);
-			Assert.Equal(new[] { 2 }, pages);
-			Assert.InRange(Content(v).x, -1601f, -1598f);
+			Assert.Equal(1, v.CurrentPage);
+			Assert.Equal(new[] { 1 }, pages);
+			Assert.InRange(Content(v).x, -321f, -318f);
+			Assert.False(v.enabled);
+			Press(h, Empty, 1);
+			Move(h, A);                       // onto a button that is not the view's
+			Move(h, new Vector3(240, 50));    // below the view
+			Release(h, new Vector3(240, 50));
+			Assert.InRange(Content(v).x, -321f, -318f);
 			Assert.False(v.enabled);
 		}
 
@@ -253,17 +255,17 @@ namespace Game.Tests
 			h.Game.Frames(150);
 			Assert.Equal(new[] { 0, 1, 2, 2 }, pages);
 			Assert.Equal(2, v.CurrentPage);
-			Assert.InRange(Content(v).x, -1601f, -1598f);
+			Assert.InRange(Content(v).x, -641f, -638f);
 			v.PrevPage();
 			h.Game.Frames(150);
 			Assert.Equal(1, v.CurrentPage);
-			Assert.InRange(Content(v).x, -801f, -798f);
+			Assert.InRange(Content(v).x, -321f, -318f);
 		}
 
-		// 1600x1600 content in an 800x480 view: x runs from -800 to 0, y starts at 0.
+		// 1600x1600 content in a 320x480 view: x runs from -1280 to 0, y starts at 0.
 		[Theory]
 		[InlineData(false, 300f, 0f)]
-		[InlineData(false, -1100f, -800f)]
+		[InlineData(false, -1500f, -1280f)]
 		[InlineData(true, -300f, 0f)]
 		public void Scroll_BounceSpringsBackPastAnEdge(bool vertical, float drag, float edge)
 		{

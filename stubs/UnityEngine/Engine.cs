@@ -58,6 +58,7 @@ namespace UnityEngine
 				int kind = (int)e[0];
 				if (kind == 0) { down = held = true; pos = (Vector3)e[1]; }
 				else if (kind == 1) { up = true; held = false; pos = (Vector3)e[1]; }
+				else if (kind == 3) { if (held) pos = (Vector3)e[1]; }
 				else { keysDown.Add((KeyCode)e[1]); keysHeld.Add((KeyCode)e[1]); }
 			}
 			next.Clear();
@@ -219,7 +220,12 @@ namespace UnityEngine
 		static List<string> pressed = new List<string>();
 		internal static void Reset() { next.Clear(); pressed.Clear(); }
 		internal static void BeginFrame() { pressed = new List<string>(next); next.Clear(); }
-		public static bool Button(Rect r, string caption) { return pressed.Remove(caption); }
+		public static bool Button(Rect r, string caption)
+		{
+			Vector3 m = Input.mousePosition;
+			float y = Screen.height - m.y;
+			return pressed.Remove(caption) || (Input.GetMouseButtonUp(0) && m.x >= r.x && m.x < r.x + r.width && y >= r.y && y < r.y + r.height);
+		}
 	}
 
 	public static class Gizmos

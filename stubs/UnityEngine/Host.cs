@@ -55,6 +55,7 @@ namespace UnityEngine
 
 		public static void MouseDown(Vector3 screenPos) { Input.next.Add(new object[] { 0, screenPos }); }
 		public static void MouseUp(Vector3 screenPos) { Input.next.Add(new object[] { 1, screenPos }); }
+		public static void MouseMove(Vector3 screenPos) { Input.next.Add(new object[] { 3, screenPos }); }
 		public static void KeyDown(KeyCode key) { Input.next.Add(new object[] { 2, key }); }
 		public static void PressGui(string caption) { GUI.next.Add(caption); }
 

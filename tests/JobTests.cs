@@ -110,16 +110,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Ranking_ShowsServerListTabsAndCloses()
+		public void Ranking_ShowsTheServersWeeklyRowsTabsAndCloses()
 		{
+			using var first = new Harness();
+			var server = Crash(first).Server;
+			first.Run("click " + R + "/Result/Panel Rank/Button Title", "frames 5");
+			Name(first, "Ann");
+			first.Run("frames 100");
+			int ann = PlayerPrefs.GetInt("myRecord");
 			using var h = new Harness();
-			var g = Crash(h);
-			h.Run("click " + R + "/Result/Panel Rank/Button Title", "frames 5");
+			var g = Start(h);
+			Property.ApiUrl = server.Url;   // a second phone, on the first one's server
+			h.Run("click " + R + "/Menu/Button Start", "tap", "frames 600", "click " + R + "/Result/Panel Rank/Button Title", "frames 5");
 			Name(h, "Bob");
 			h.Run("frames 100", "click " + R + "/Menu/Button Ranking", "frames 80");
 			string r = g.Dump(R + "/Ranking");
-			Assert.Contains("Label Name \"[FFFFFF]Bob[-]\"", r);
-			Assert.Contains("Label HighScore \"[FFFFFF]" + PlayerPrefs.GetInt("myRecord") + " m", r);
+			string rows = string.Join(", ", System.Text.RegularExpressions.Regex.Matches(r, "Label Name \"([^\"]*)\"\\s+Label Score \"([^\"]*)\"\\s+Rank\\s+Sprite (\\w+)")
+				.Select(m => m.Groups[3] + " " + m.Groups[1] + " " + m.Groups[2]));
+			Assert.Equal("1st Ann " + ann + " m, 2nd [FFFFFF]Bob[-] [FFFFFF]" + PlayerPrefs.GetInt("myRecord") + " m[-]", rows);
+			Assert.Contains("Label Rank \"[FFFFFF]2[-]\"", r);
 			h.Run("click " + R + "/Ranking/Tab Top", "frames 20");
 			r = g.Dump(R + "/Ranking");
 			Assert.Contains("On <tab_on>", r.Substring(r.IndexOf("Tab Top"), r.IndexOf("Tab Around") - r.IndexOf("Tab Top")));

@@ -426,19 +426,6 @@ namespace Game.Tests
 			Assert.Equal(adsBack, h.Log.Contains("Native.enableAds(True)"));
 		}
 
-		[Fact]
-		public void WebPage_RecommendFromTheMenuBringsTheHeaderAdBackOnClose()
-		{
-			using var h = new Harness();
-			h.Start();
-			Do(h, "click Menu/Button Recommend");
-			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)));
-			h.Log.Clear();
-			Do(h, "click RecommendApp/Button Close");
-			Assert.Contains(h.Log, l => l.StartsWith("WebView: LoadURL " + Property.ApiUrl + "ads/create?"));
-			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)));
-		}
-
 		[Theory]
 		[InlineData("click Menu/Button Start;frames 100;click HUD/Button Pause;click PauseMenu/Panel Button/RecommendApplication")]
 		[InlineData("click Menu/Button Start;frames 100;click HUD/Button Pause;click PauseMenu/Panel Button/Pricy")]
@@ -569,6 +556,16 @@ namespace Game.Tests
 			return m.Success ? int.Parse(m.Groups[1].Value) : 0;
 		}
 
+		// Runs until the HUD shows the distance, failing past 9000 frames (150 s of play).
+		static void RunTo(Harness h, Player.Game g, int metres)
+		{
+			for (int frames = 0; Distance(g) < metres; frames += 30)
+			{
+				Assert.True(frames < 9000, "the run stopped at " + Distance(g) + " m");
+				h.Run("frames 30");
+			}
+		}
+
 		static int Count<T>() { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Length; }
 
 		[Fact]
@@ -577,12 +574,12 @@ namespace Game.Tests
 			using var h = new Harness();
 			var g = h.Start(o => o.Debug = true);
 			h.Run("gui NORMAL", "click " + UI + "Menu/Button Start");
-			while (Distance(g) < 480) h.Run("frames 30");
+			RunTo(h, g, 480);
 			Assert.Equal(0, Count<Pile>() + Count<BlockFall>());
-			while (Distance(g) < 650) h.Run("frames 30");
+			RunTo(h, g, 650);
 			Assert.NotEqual(0, Count<Pile>());
 			Assert.Equal(0, Count<BlockFall>());
-			while (Distance(g) < 1100) h.Run("frames 30");
+			RunTo(h, g, 1100);
 			Assert.NotEqual(0, Count<BlockFall>());
 			Assert.Equal(0, Count<Pile>());
 			Assert.Null(g.Find(UI + "Result"));

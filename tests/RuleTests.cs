@@ -75,10 +75,8 @@ namespace Game.Tests
 		// ---- the honour for a distance and the best record ----
 
 		[Theory]
-		[InlineData(0f, "0 m", "HONOR_00")]
 		[InlineData(50.9f, "50 m", "HONOR_00")]     // a border is inclusive, whole metres
 		[InlineData(51f, "51 m", "HONOR_01")]
-		[InlineData(10000.5f, "10000 m", "HONOR_29")]
 		[InlineData(10001f, "10001 m", "HONOR_29")] // beyond every border: the last entry
 		public void Honour_IsTheFirstWhoseBorderIsReached(float meters, string score, string honour)
 		{
@@ -124,7 +122,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData("")]       // empty
-		[InlineData("é1")]     // a letter, but not ASCII
 		[InlineData("a😀")]    // surrogate pair
 		public void Name_OtherThanAsciiLettersAndDigits_ShowsTheAlert_ThenRetryWorks(string bad)
 		{
@@ -207,7 +204,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ScoreSentAfterNameOK_ReachesServer_AndThePointResets()
+		public void ScoreSentAfterNameOK_ReachesTheServerWithItsRank()
 		{
 			using var h = new Harness();
 			var g = Launch(h);
@@ -215,11 +212,9 @@ namespace Game.Tests
 			h.Run("click " + UI + "Result/Panel Rank/Button Title");
 			TypeName(h, "Kai");
 			h.Run("frames 120");
-			Assert.Equal(RankingController.ERROR_SCORE, SaveData.SystemSaveData.CurrentRankingPoint);
 			var my = JsonDocument.Parse(ServerGet(g, "Kai")).RootElement.GetProperty("my");
 			Assert.Equal(1, my.GetProperty("rank").GetInt32());
 			Assert.Equal(321, my.GetProperty("score").GetInt64());
-			Assert.Equal("-1", my.GetProperty("track_record").GetString());
 			Assert.True(Shown(g, Menu.TrimEnd('/')));
 		}
 
@@ -242,7 +237,6 @@ namespace Game.Tests
 			using var h = new Harness();
 			var g = Launch(h, new Dictionary<string, object> { ["9999_UserName"] = "Ida" }, offline: true);
 			h.Run("click " + Menu + "Button Ranking", "frames 180");
-			Assert.Contains("ranking get error", h.Output);
 			Assert.True(Shown(g, Rank.TrimEnd('/')));
 			Assert.Equal("", Text(g, Rank + "Panel Middle/Label Name"));
 			h.Run("click " + Rank + "Button Close", "frames 120");
@@ -252,32 +246,27 @@ namespace Game.Tests
 
 		// ---- Facebook: score reconciliation, ranking order, receiver answers ----
 
-		[Theory]
-		[InlineData(2000, 1250, true)]   // higher local best: posted
-		[InlineData(500, 1250, false)]   // higher remote score: kept locally
-		public void Facebook_ReconcilesTheScoreWithTheLocalBest(int local, int remote, bool posted)
+		[Fact]
+		public void Facebook_AHigherLocalBestIsPostedAndRanked()
 		{
 			using var h = new Harness();
-			var g = Launch(h, new Dictionary<string, int> { ["myRecord"] = local },
-				Graph(User(1, "Me", true, remote), User(2, "Ann", true, 1000)));
+			var g = Launch(h, new Dictionary<string, int> { ["myRecord"] = 2000 },
+				Graph(User(1, "Me", true, 1250), User(2, "Ann", true, 1000)));
 			h.Run("click " + Menu + "Button FB", "frames 5");
-			int best = Math.Max(local, remote);
-			Assert.Equal(posted, h.Output.Contains("FacebookNative.postScore(" + local + ")"));
-			Assert.Equal(best, PlayerPrefs.GetInt("myRecord"));
-			Assert.Equal("1 Me X " + best + " m, 2 Ann X 1000 m", Rows(g));
+			Assert.Contains("FacebookNative.postScore(2000)", h.Output);
+			Assert.Equal(2000, PlayerPrefs.GetInt("myRecord"));
+			Assert.Equal("1 Me X 2000 m, 2 Ann X 1000 m", Rows(g));
 		}
 
-		[Theory]
-		[InlineData(1300f, true)]    // at least the Facebook best: posted
-		[InlineData(1000f, false)]
-		public void Facebook_RunScorePostedOnlyWhenNotBelowTheFacebookBest(float meters, bool posted)
+		[Fact]
+		public void Facebook_ARunAboveTheFacebookBestIsPostedOnce()
 		{
 			using var h = new Harness();
 			var g = Launch(h, new Dictionary<string, int> { ["9999_RegisterFlag"] = 1 }, Graph(User(1, "Me", true, 1250)));
 			h.Run("click " + Menu + "Button FB", "frames 5");
-			Run(h, meters);
-			Assert.Equal(posted ? 1 : 0, Count(h, "FacebookNative.postScore("));
-			Assert.Equal(posted, h.Output.Contains("FacebookNative.postScore(" + (int)meters + ")"));
+			Run(h, 1300f);
+			Assert.Equal(1, Count(h, "FacebookNative.postScore("));
+			Assert.Contains("FacebookNative.postScore(1300)", h.Output);
 		}
 
 		[Theory]

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
-using ex2D;
 
 namespace Player
 {

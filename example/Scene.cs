@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ex2D;
 
 namespace Player
 {
@@ -231,7 +230,6 @@ namespace Player
 			SoundList sounds = Resources.Load("SoundList", typeof(SoundList)) as SoundList;
 			if (sounds != null) Set(gc, "m_SoundList", sounds);
 
-			gm.service = new LibBraderen.ServiceManager();
 			gm._player = player.gameObject;
 			gm._field = field;
 			gm._block = block.gameObject;
@@ -368,7 +366,6 @@ namespace Player
 			Set(p, "m_SecondRankSprite", Sprite(rank, "Sprite 2nd", "rank_2nd"));
 			Set(p, "m_ThirdRankSprite", Sprite(rank, "Sprite 3rd", "rank_3rd"));
 			EX2D_FacebookPhoto photo = Photo(row, "Photo");
-			Set(p, "m_FbPhoto", photo);
 			Set(p, "m_FbPhotoEx", photo);
 			Set(p, "m_FbName", Text(row, "FB Name"));
 			Set(p, "m_FbScore", Text(row, "FB Score"));

@@ -32,7 +32,7 @@ public class exAtlas : ScriptableObject
 /// Base of everything ex2D shows: its anchor and size.
 public class exPlane : MonoBehaviour
 {
-	public enum Anchor { TopLeft, TopCenter, TopRight, MidLeft, MidCenter, MidRight, BotLeft, BotCenter, BotRight }
+	public enum Anchor { MidCenter, BotLeft }
 
 	public Anchor anchor = Anchor.MidCenter;
 	public float width;
@@ -82,7 +82,7 @@ public class exSpriteBorder : exPlane
 	public Color color = Color.white;
 }
 
-/// A named animation: frames of one atlas, each shown frameTime seconds (at speed 1).
+/// A named animation: frames of one atlas, each shown frameTime seconds (at speed 1), looping.
 [Serializable]
 public class exSpriteAnimClip
 {
@@ -90,7 +90,6 @@ public class exSpriteAnimClip
 	public exAtlas atlas;
 	public int[] frames = new int[0];
 	public float frameTime = 0.1f;
-	public bool loop = true;
 }
 
 public class exSpriteAnimState
@@ -168,9 +167,7 @@ public class exSpriteAnimation : MonoBehaviour
 		exSpriteAnimClip c = current.clip;
 		if (c.frames.Length == 0) return;
 		int n = c.frameTime > 0f ? (int)(current.time / c.frameTime) : 0;
-		if (c.loop) n = ((n % c.frames.Length) + c.frames.Length) % c.frames.Length;
-		else if (n >= c.frames.Length) { n = c.frames.Length - 1; playing = false; }
-		else if (n < 0) n = 0;
+		n = ((n % c.frames.Length) + c.frames.Length) % c.frames.Length;
 		exSprite sprite = GetComponent<exSprite>();
 		if (sprite != null && (sprite.atlas != c.atlas || sprite.index != c.frames[n])) sprite.SetSprite(c.atlas, c.frames[n], false);
 	}

@@ -9,7 +9,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeOutExpo }
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	enum Kind { Move, MoveBy, Rotate, RotateBy, Scale, Value, Shake }
 
@@ -133,7 +133,6 @@ public class iTween : MonoBehaviour
 		{
 			object v = args[whole];
 			if (v is Transform) return ((Transform)v).position;
-			if (v is Vector2) return (Vector2)v;
 			return (Vector3)v;
 		}
 		if (args.Contains("x")) basis.x = ToFloat(args["x"]);

@@ -69,7 +69,7 @@ public class UIAnchor : MonoBehaviour
 /// event chosen by trigger. A tap is the OnClick message: the host's `click PATH` sends "OnClick" to the button.
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+	public enum Trigger { OnClick }
 
 	public GameObject target;
 	public string functionName;
@@ -88,8 +88,7 @@ public class UIButtonMessage : MonoBehaviour
 	}
 }
 
-/// Lays out its active children in cells, in one row (Horizontal) or one column (Vertical); sorted orders them
-/// by name first.
+/// Lays out its active children in cells, in one row (Horizontal) or one column (Vertical).
 public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
@@ -97,7 +96,6 @@ public class UIGrid : MonoBehaviour
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool sorted = false;
 
 	void Start() { Reposition(); }
 
@@ -106,7 +104,6 @@ public class UIGrid : MonoBehaviour
 		System.Collections.Generic.List<Transform> list = new System.Collections.Generic.List<Transform>();
 		foreach (Transform t in transform)
 			if (t.gameObject.activeSelf) list.Add(t);
-		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		for (int i = 0; i < list.Count; i++)
 		{
 			float z = list[i].localPosition.z;

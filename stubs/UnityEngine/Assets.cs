@@ -96,12 +96,11 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader;
-		public Color color = Color.white;
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
-			shader = source.shader; color = source.color; name = source.name;
+			shader = source.shader; name = source.name;
 			textures = new Dictionary<string, Texture>(source.textures);
 		}
 		internal override Object CloneAsset() { return new Material(this) { name = name + "(Clone)" }; }
@@ -132,7 +131,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public struct LayerMask
@@ -197,20 +195,6 @@ namespace UnityEngine
 		public float orthographicSize = 5;
 		public float nearClipPlane = 0.3f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public static Camera main
-		{
-			get
-			{
-				Camera first = null;
-				foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
-				{
-					if (!c.enabled) continue;
-					if (c.CompareTag("MainCamera")) return c;
-					if (first == null) first = c;
-				}
-				return first;
-			}
-		}
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
 		public Vector3 ViewportToWorldPoint(Vector3 p)
 		{

@@ -51,8 +51,7 @@ namespace UnityEngine
 			}
 			return original.CloneAsset();
 		}
-		public static void Destroy(Object o) { Destroy(o, 0); }
-		public static void Destroy(Object o, float t) { if ((object)o != null) World.QueueDestroy(o, Time.time + t); }
+		public static void Destroy(Object o) { if ((object)o != null) World.QueueDestroy(o, Time.time); }
 		public static Object[] FindObjectsOfType(Type t)
 		{
 			List<Object> r = new List<Object>();
@@ -86,7 +85,6 @@ namespace UnityEngine
 		Transform m_Transform;
 		public int layer;
 		public bool isStatic;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -149,7 +147,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class
 		{
 			List<T> r = new List<T>();
@@ -184,14 +181,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-		public bool CompareTag(string t) { return m_GameObject.tag == t; }
 		public Renderer renderer { get { return m_GameObject.renderer; } }
 		public Collider collider { get { return m_GameObject.collider; } }
 		public T GetComponent<T>() where T : class { return m_GameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : class { return m_GameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : class { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return m_GameObject.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string method) { m_GameObject.SendMessage(method); }
 	}
 
@@ -321,9 +315,7 @@ namespace UnityEngine
 			Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
-		public void Translate(Vector3 v) { Translate(v, Space.Self); }
-		public void Translate(Vector3 v, Space space) { position += space == Space.World ? v : rotation * v; }
+		public void Translate(Vector3 v) { position += rotation * v; }
 	}
 
-	public enum Space { World, Self }
 }

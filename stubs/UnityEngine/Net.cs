@@ -11,14 +11,12 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
-		public string url { get; private set; }
 		public bool isDone { get { return true; } }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
 
 		public WWW(string url)
 		{
-			this.url = url;
 			if (url.StartsWith("file://"))
 			{
 				string path = url.Substring(7);

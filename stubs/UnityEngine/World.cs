@@ -268,7 +268,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject go = new GameObject(src.name);
-			go.m_Active = src.m_Active; go.layer = src.layer; go.tag = src.tag; go.isStatic = src.isStatic;
+			go.m_Active = src.m_Active; go.layer = src.layer; go.isStatic = src.isStatic;
 			if (parent != null) { go.transform.m_Parent = parent; parent.m_Children.Add(go.transform); }
 			map[src] = go;
 			map[src.transform] = go.transform;

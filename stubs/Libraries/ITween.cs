@@ -74,7 +74,7 @@ public class iTween : MonoBehaviour
 		}
 		if (loop == LoopType.none) { Finish(); return; }
 		Apply(reverse ? 0f : 1f);
-		if (loop == LoopType.pingPong) reverse = !reverse;
+		reverse = !reverse;   // pingPong, the only looping type
 		elapsed = delay;
 	}
 

@@ -36,7 +36,7 @@ public class AutoDebugger : MonoBehaviour
 
 		Property.auto = m_IsAutoMode;
 
-		Time.timeScale *= m_TimeScareRate;
+		Time.timeScale = m_TimeScareRate;
 	}
 
 	void OnGUI ()

@@ -299,7 +299,7 @@ public class FacebookService : Singleton<FacebookService>
             return;
         }
 
-        native.CallStatic("login", FormatIDs(permissions));
+        native.CallStatic("logout");
         Singleton<FacebookReceiver>.Instance.RegestBoolDelegate(callback);
     }
 

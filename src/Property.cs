@@ -10,7 +10,7 @@ public static class Property {
 	public static bool enBinary = true;
 	public static string enIdentifier = "jp.brarovik.enreversimanx";
 	public static string DEVELOPMENT_API_URL = "http://stg.game-api.example/";
-	public static string PRODUCTION_API_URL = "http://game-api.example/";
+	public static string PRODUCTION_API_URL = "https://game-api.example/";
 	public static string SAVE_VERSION = "10011";
 	public const int FALSE = 0;
 	

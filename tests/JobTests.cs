@@ -274,6 +274,9 @@ namespace Game.Tests
 			Assert.Contains("Ben beat your record!", g.Dump("FacebookDebugPanel/AppRequests"));
 			h.Run("click FacebookDebugPanel/Buttons/Button Logout", "frames 5");
 			Assert.False(g.Facebook.Session);
+			h.Run("click FacebookDebugPanel/Buttons/Button Me", "frames 5");
+			Singleton<FacebookService>.GetInstance().Logout(new[] { "publish_actions" }, ok => { });
+			Assert.False(g.Facebook.Session);
 		}
 
 		class Panel : EX2D_GUIController
@@ -328,6 +331,9 @@ namespace Game.Tests
 			Assert.Contains("\"Beginner\"", g.Dump(R + "/Result/Panel Rank/Label Rank"));
 			h.Run("gui -");         // the caption presses the first: from the first honour it wraps to the last
 			Assert.Contains("\"The Unstoppable\"", g.Dump(R + "/Result/Panel Rank/Label Rank"));
+			EngineHost.SetField(g.Find("AutoDebugger").GetComponent<AutoDebugger>(), "m_TimeScareRate", 2f);
+			h.Run("frames 3");
+			Assert.Equal(2f, Time.timeScale);   // the set rate, not compounded each frame
 		}
 
 		[Fact]

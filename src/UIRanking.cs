@@ -230,11 +230,12 @@ public class UIRanking : UIController
         }
 
 
-        // The friends list is shown first only when it has entries and the Facebook session check
-        // returns false; otherwise weekly is shown.
+        // The friends list is shown first when it has entries and the Facebook session is valid,
+        // with no tab lit; otherwise weekly is shown.
         if (m_FbFriendsList.Count > 0
-            && FacebookService.IsVaildSession() == false)
+            && FacebookService.IsVaildSession() == true)
         {
+            ResetRankingDisp();
             ChangeRankingMode(m_FbFriendsList);
         }
         else

@@ -132,11 +132,10 @@ public class UIRankingPanel : MonoBehaviour
 
         if (!string.IsNullOrEmpty(uid))
         {
-            // Entries with a uid show their name and score through the TextMesh fields, in black.
-            // The NGUI labels are emptied afterwards, so any colour tag from the "mine" branch
-            // ends up inside this text.
-            m_FbName.text = "<color=#000000>" + m_NameLabel.text + "</color>";
-            m_FbScore.text = "<color=#000000>" + m_ScoreLabel.text + "</color>";
+            // Entries with a uid show their name and score through the TextMesh fields, in black,
+            // without the NGUI colour tag of the "mine" branch; the NGUI labels are emptied.
+            m_FbName.text = "<color=#000000>" + name + "</color>";
+            m_FbScore.text = "<color=#000000>" + score + "</color>";
 
             m_FbName.renderer.material.shader = Shader.Find("Unlit/Transparent Colored");
             m_FbScore.renderer.material.shader = Shader.Find("Unlit/Transparent Colored");

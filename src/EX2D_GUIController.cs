@@ -259,9 +259,8 @@ public class EX2D_GUIController : MonoBehaviour
 			}
 		}
 
-		// GetKey is true on every frame the key is held; the Opened and ControllerEnabled checks
-		// in OnEscape are what limit repeats.
-		if (Input.GetKey(KeyCode.Escape))
+		// Once a press: GetKeyDown is true only on the frame the key goes down.
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			OnEscape();
 		}

@@ -108,6 +108,7 @@ namespace Game.Tests
 			using var h = new Harness();
 			KitPanel p = Kit(h, root => Button(root, "Back", 0, 200));
 			h.Run("key Escape");
+			for (int i = 0; i < 3; i++) { EngineHost.KeyHeld(KeyCode.Escape); h.Game.Frames(1); }   // held on: no repeat
 			Tap(h, new Vector3(240, 600));
 			Assert.Equal(new[] { "pressed ButtonBack", "touched Back", "pressed ButtonBack" }, p.Log);
 			p.Log.Clear();

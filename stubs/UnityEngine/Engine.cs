@@ -52,7 +52,8 @@ namespace UnityEngine
 				if (kind == 0) { down = held = true; pos = (Vector3)e[1]; }
 				else if (kind == 1) { up = true; held = false; pos = (Vector3)e[1]; }
 				else if (kind == 3) { if (held) pos = (Vector3)e[1]; }
-				else { keysDown.Add((KeyCode)e[1]); keysHeld.Add((KeyCode)e[1]); }
+				else if (kind == 2) { keysDown.Add((KeyCode)e[1]); keysHeld.Add((KeyCode)e[1]); }
+				else keysHeld.Add((KeyCode)e[1]);
 			}
 			next.Clear();
 		}

@@ -57,6 +57,7 @@ namespace UnityEngine
 		public static void MouseUp(Vector3 screenPos) { Input.next.Add(new object[] { 1, screenPos }); }
 		public static void MouseMove(Vector3 screenPos) { Input.next.Add(new object[] { 3, screenPos }); }
 		public static void KeyDown(KeyCode key) { Input.next.Add(new object[] { 2, key }); }
+		public static void KeyHeld(KeyCode key) { Input.next.Add(new object[] { 4, key }); }
 		public static void PressGui(string caption) { GUI.next.Add(caption); }
 
 		public static void RegisterJavaClass(string className, object plugin) { javaClasses[className] = plugin; }

@@ -98,7 +98,9 @@ public class GameCenterHelper
 					if ( IsAchievementComplete(achievementID) == false ){
 
 						// 成否（コールバック用
-						bool success = false;
+						// Counts as sent until the callback says otherwise; an answer that comes after
+						// the return is only logged.
+						bool success = true;
 
 						// リクエストの送り込み
 						Social.ReportProgress(achievementID, progressCompleted, result => {

@@ -44,16 +44,17 @@ public static class EX2D_GUITransition
 	}
 	
 	/// <summary>
-	/// The coroutine only waits and never sends a completion message.
+	/// Waits 0.5 s, then sends OnOpened or OnClosed as the panel is opening or closing.
 	/// </summary>
 	public static void Delay(GameObject aObject)
 	{
-		aObject.GetComponent<MonoBehaviour>().StartCoroutine(Delay());
+		aObject.GetComponent<MonoBehaviour>().StartCoroutine(Delay(aObject.GetComponent<EX2D_GUIController>()));
 	}
 	
-	public static IEnumerator Delay()
+	static IEnumerator Delay(EX2D_GUIController aPanel)
 	{
 		yield return new WaitForSeconds(0.5f);
+		aPanel.SendMessage(aPanel.GetState() == EX2D_GUIController.State.Opening ? OnOpened : OnClosed);
 	}
 	
 	public static void FadeIn(GameObject aObject)

@@ -162,6 +162,12 @@ namespace Game.Tests
 			h.Game.Frames(60);
 			Assert.Equal(EX2D_GUIController.State.Opened, p.GetState());
 			Assert.Equal(1f, s.color.a);
+			p.Close("Delay");
+			h.Game.Frames(40);
+			Assert.Equal(EX2D_GUIController.State.Closed, p.GetState());
+			p.Open("Delay");
+			h.Game.Frames(40);
+			Assert.Equal(EX2D_GUIController.State.Opened, p.GetState());
 		}
 
 		[Fact]

@@ -231,9 +231,9 @@ public class EX2D_ScrollView : MonoBehaviour
 
 	public bool IsScrolling()
 	{
-		// Average throws on an empty list, which happens after a Began clear until the next frame
-		// adds a sample.
-		float deltaPositionAverageLength = mDeltaPositionList.Average((Vector3 c) => c.magnitude);
+		// The list is empty after a Began clear until the next frame adds a sample; that counts
+		// as no movement.
+		float deltaPositionAverageLength = mDeltaPositionList.DefaultIfEmpty().Average((Vector3 c) => c.magnitude);
 		if (deltaPositionAverageLength > mVelocityTouchEnabled)
 			return true;
 		else

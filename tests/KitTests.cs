@@ -232,6 +232,9 @@ namespace Game.Tests
 			using var h = new Harness();
 			List<int> pages = new List<int>();
 			EX2D_ScrollView v = View(h, EX2D_ScrollView_ScrollType.Paging, pages);
+			Tap(h, A);   // released the frame after the press, before any drag sample
+			Assert.Equal(new[] { "touched A", "pressed A" }, ((KitPanel)v.Panel).Log);
+			pages.Clear();
 			Vector3 left = Empty + new Vector3(-200, 50, 0);
 			Press(h, Empty, 1);
 			Move(h, left);

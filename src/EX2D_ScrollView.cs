@@ -68,7 +68,7 @@ public class EX2D_ScrollView : MonoBehaviour
 	{
 		if (mLocatorTransform != null)
 		{
-			mLocatorTransform.transform.localPosition = Vector3.zero;
+			mLocatorTransform.transform.localPosition = new Vector3(0f, 0f, ScrollViewContentZ);
 
 			if (mDeltaPositionList != null && mDeltaPositionList.Count > 0)
 			{

@@ -70,7 +70,7 @@ public class FBRecord : MonoBehaviour {
 		while (index < _distanceNumber.Count) {
 			int	last = _distanceNumber.Count - 1;
 			exSprite obj = _distanceNumber[last];
-			Destroy(obj);
+			Destroy(obj.gameObject);
 			_distanceNumber.RemoveAt(last);
 		}
 	}

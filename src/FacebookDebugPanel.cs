@@ -53,10 +53,10 @@ public class FacebookDebugPanel : MonoBehaviour
     public void MeRequest()
     {
         Debug.Log("MeRequest");
-        // The status argument is ignored, and the result is shown as it arrives.
+        // A failed request shows nothing.
         Singleton<FacebookService>.GetInstance().GetMyScore( ( obj, stat ) =>
         {
-            ShowUserProfiles( obj );
+            if ( stat.Success ) ShowUserProfiles( obj );
         }
         );
     }

@@ -198,6 +198,7 @@ public class FacebookRanking : Singleton<FacebookRanking> {
 		}
 		catch
 		{
+			Failed();
 		}
 	}
 

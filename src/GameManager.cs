@@ -386,6 +386,9 @@ public class GameManager : Singleton<GameManager>
 	{
 		// Rebuilds the ranking list: the local best plus friends with a positive score, excluding
 		// the player's own entry from the friend list.
+		foreach( RecordData rec in _records ){
+			if( rec.profileImage != null ) Destroy(rec.profileImage);
+		}
 		_records.Clear();
 		_myRecord = null;
 
@@ -629,7 +632,8 @@ public class GameManager : Singleton<GameManager>
 	{
 		if ( _state == State.Pause )
 		{
-			PlayBGM( Bgm.Main );
+			// Play on the paused source resumes it; PlayBGM would set the clip and start over.
+			_audioSources[0].Play();
 			_state = State.Main;
 			_isPause = false;
 		}
@@ -1208,6 +1212,10 @@ public class GameManager : Singleton<GameManager>
 		_damageRotate = 0.0f ;
 		_dinstanceOld = kChechFieldID + (int)_distance ;
 		_counter = 0.0f;
+
+		StopCoroutine("EventBlockFall");
+		StopCoroutine("EventGroundPile");
+		StopCoroutine("EventCameraRotate");
     }
 	GameObject CreateJump( bool is_reverse )
     {

@@ -80,6 +80,7 @@ public static class TextureFactory {
 			// Wait for download to complete
 			yield return www;
 			www.LoadImageIntoTexture ((Texture2D)renderer.material.mainTexture);
+			www.Dispose ();
 		}
 	}
 

@@ -144,7 +144,8 @@ public class UIRanking : UIController
             // (rank_03)". The array holds 11 entries, so ELEMENT_NUM must not exceed 11.
             for (int i = 0; i < (int)SaveData.TRACK_RECORD.ELEMENT_NUM; i++)
             {
-                m_MyTrackRecords[i] = track_icons.FindChild("Sprite (rank_" + i.ToString("D2") + ")").gameObject;
+                Transform icon = track_icons.FindChild("Sprite (rank_" + i.ToString("D2") + ")");
+                m_MyTrackRecords[i] = icon != null ? icon.gameObject : null;
                 if (m_MyTrackRecords[i] != null)
                 {
                     NGUITools.SetActive(m_MyTrackRecords[i], false);

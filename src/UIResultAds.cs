@@ -47,7 +47,7 @@ public class UIResultAds : MonoBehaviour{
 			
 			// Entries beyond m_ShowCount are ignored, so the url and title lists never grow longer
 			// than the icon count.
-			if(jsonData["ads"] != null){
+			if(jsonData != null && jsonData["ads"] != null){
 				int index = 0;
 				IList ads = (IList)jsonData["ads"];
 				foreach(IDictionary ad in ads){
@@ -67,6 +67,7 @@ public class UIResultAds : MonoBehaviour{
 		if(www.error != null){
 			this.gameObject.SetActive(false);
 		}
+		www.Dispose();
 	}
 
 	IEnumerator requestImage( string iconurl, string title, int index, bool isNew ){
@@ -78,6 +79,7 @@ public class UIResultAds : MonoBehaviour{
 
 			//レコメンドサーバがエラーの場合、8x8のテクスチャが返ってくるため除外
 			if(tex.width == 8 && tex.height == 8) {
+				www.Dispose();
 				yield break;
 			}
 

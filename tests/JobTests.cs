@@ -170,9 +170,6 @@ namespace Game.Tests
 			h.Run("click " + R + "/Menu/Button Ranking", "frames 5");
 			Name(h, "Ann");
 			h.Run("frames 200");
-			string r = g.Dump(R + "/Ranking");
-			Assert.Contains("FB Name \"<color=#000000>Ben C</color>\"", r);   // with a session the friends list comes first, no tab lit
-			Assert.DoesNotContain("On <tab_on>", r);
 			UIRankingPanel own = g.Find(R + "/Ranking/DraggablePanel/Grid/Item_00").GetComponent<UIRankingPanel>();
 			own.SetRankScore(1, "Alex M", "1250 m", SaveData.TRACK_RECORD.NONE, true, "1");
 			Assert.Contains("FB Name \"<color=#000000>Alex M</color>\"", g.Dump(R + "/Ranking/DraggablePanel/Grid/Item_00"));

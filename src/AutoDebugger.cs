@@ -47,8 +47,8 @@ public class AutoDebugger : MonoBehaviour
 
 		// Scales from a 960x480 layout, so the button sits flush with the right edge (832 + 128 =
 		// 960).
-		float sw = (float)Screen.width / 960.0f;
-		float sh = (float)Screen.height / 480.0f;
+		float sw = Screen.width / 960.0f;
+		float sh = Screen.height / 480.0f;
 
 		if (GUI.Button (new Rect (832 * sw, 80 * sh, 128 * sw, 64 * sh), Property.auto ? "DEBUG" : "NORMAL")) {
 			Property.auto = !Property.auto;

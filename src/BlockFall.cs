@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BlockFall : MonoBehaviour {
 	private bool	is_fall;
-	private float	y;
+	private float	block_y;
 	private float	y_end;
 	private GameObject blockObj;
 	
@@ -37,7 +37,7 @@ public class BlockFall : MonoBehaviour {
                     iTween.MoveTo(
                         blockObj,
                         iTween.Hash	(
-                            "y"                 , y,
+                            "y"                 , block_y,
                             "time"              , fall_time,
                             "islocal"           , true,
                             "easetype"          , iTween.EaseType.easeInQuad,
@@ -71,10 +71,10 @@ public class BlockFall : MonoBehaviour {
 	/// Upper blocks are black and drop from world y 9 (1.1 * 10 - 2). Lower blocks are white and
 	/// start at world y -6. Both end at local y ±0.005.
 	/// </summary>
-	public void Setup(float end_y, global::Slope.Block block) {
+	public void Setup(float end_y, Slope.Block block) {
 		bool is_upper;
 		is_upper = (block == Slope.Block.Upper);
-		y = is_upper ? 0.005f : -0.005f;
+		block_y = is_upper ? 0.005f : -0.005f;
 		y_end = end_y;
 		
 		// Shifts the field away from the side the block comes from before the block is attached.

@@ -328,20 +328,20 @@ public class GameManager : Singleton<GameManager>
 		navi.transform.parent = _fieldList[kChechFieldID+25].transform;
 		navi.transform.localPosition = new Vector3(-10.18412f , 0.05387339f , 0.0f);
 
-		GameObject tapPint = Instantiate(_tapPoint) as GameObject;
-		tapPint.transform.parent = _fieldList[kChechFieldID+44].transform;
-		tapPint.transform.localPosition = new Vector3(0.0f , 0.0f , 0.0f);
-		iTween.MoveTo(tapPint.gameObject,iTween.Hash("y",0.01f,"islocal",true,"looptype",iTween.LoopType.pingPong));
+		GameObject tapPoint = Instantiate(_tapPoint) as GameObject;
+		tapPoint.transform.parent = _fieldList[kChechFieldID+44].transform;
+		tapPoint.transform.localPosition = new Vector3(0.0f , 0.0f , 0.0f);
+		iTween.MoveTo(tapPoint,iTween.Hash("y",0.01f,"islocal",true,"looptype",iTween.LoopType.pingPong));
 		
 		// ナビゲーション作成
 		GameObject naviM = Instantiate(_navigateArrowMaruBatu) as GameObject;
 		naviM.transform.parent = _fieldList[kChechFieldID+63].transform;
 		naviM.transform.localPosition = new Vector3(-10.18412f , -0.05387339f , 0.0f);
 
-		GameObject tapPoint = Instantiate(_tapPointWhite) as GameObject;
-		tapPoint.transform.parent = _fieldList[kChechFieldID+44+40].transform;
-		tapPoint.transform.localPosition = new Vector3(0.0f , 0.0f , 0.0f);
-		iTween.MoveTo(tapPoint.gameObject,iTween.Hash("y",-0.01f,"islocal",true,"looptype",iTween.LoopType.pingPong));
+		GameObject tapPointWhite = Instantiate(_tapPointWhite) as GameObject;
+		tapPointWhite.transform.parent = _fieldList[kChechFieldID+44+40].transform;
+		tapPointWhite.transform.localPosition = new Vector3(0.0f , 0.0f , 0.0f);
+		iTween.MoveTo(tapPointWhite,iTween.Hash("y",-0.01f,"islocal",true,"looptype",iTween.LoopType.pingPong));
 
 		iTween.Complete(_mainCamera.gameObject);
 		_mainCamera.orthographicSize = 3.5f ;
@@ -377,7 +377,7 @@ public class GameManager : Singleton<GameManager>
 		}
 		if(_distanceSpr != null)
 		{
-			_distanceSpr.gameObject.SetActive(false);
+			_distanceSpr.SetActive(false);
 		}
 	}
 
@@ -472,7 +472,7 @@ public class GameManager : Singleton<GameManager>
 		}
 		if(_distanceSpr != null)
 		{
-			_distanceSpr.gameObject.SetActive(true);
+			_distanceSpr.SetActive(true);
 		}
 	}
 	void OnUpdateTitle(float rate)
@@ -539,30 +539,30 @@ public class GameManager : Singleton<GameManager>
 						PlayerPrefs.SetInt( "myRecord",(int)_distance );
 					}
 
-					var list = App.GameControl.honorList;
-					HonorList.InnerClass _honor = null;
+					var honorList = App.GameControl.honorList;
+					HonorList.InnerClass honor = null;
 					// Takes the first honor whose BorderValue is at least the distance, which
 					// assumes Param is in ascending order. Runs beyond every border get the last
 					// entry.
-					foreach( HonorList.InnerClass dist in list.Param ){
-						if( (int)_distance <= dist.BorderValue ){
-							_honor = dist;
+					foreach( HonorList.InnerClass entry in honorList.Param ){
+						if( (int)_distance <= entry.BorderValue ){
+							honor = entry;
 							break;
 						}
 					}
-					if( _honor == null ){
-						_honor = list.Param[list.Param.Length-1];
+					if( honor == null ){
+						honor = honorList.Param[honorList.Param.Length-1];
 					}
 				
 					App.GameControl.lastScore = (int)distance;
-					App.GameControl.lastHonor = App.UI.GetGameMessage( (Message.Game_msg)Enum.Parse(typeof(Message.Game_msg),_honor.MessageKey) );
+					App.GameControl.lastHonor = App.UI.GetGameMessage( (Message.Game_msg)Enum.Parse(typeof(Message.Game_msg),honor.MessageKey) );
 					App.UI.CreateResult(App.GameControl.lastScore.ToString() + " m",App.GameControl.lastHonor,isUpdated);
 				
 					PlayerPrefs.SetInt( "DownStepNum", _downStepNum );
 					PlayerPrefs.SetInt( "TotalPlayNum", _totalPlayNum );
 					if(FacebookService.IsVaildSession())
 					{
-						Singleton<FacebookRanking>.GetInstance().PostScore((float)distance);
+						Singleton<FacebookRanking>.GetInstance().PostScore(distance);
 					}
 					// The review prompt fires at most once per save version, and only after a run
 					// of at least 1000 m.
@@ -662,7 +662,7 @@ public class GameManager : Singleton<GameManager>
 			if( f.transform.localPosition.x < -kChechFieldID ){
 				Field old = f ;
 				_fieldList.Remove(old);
-				Field f2 = null;
+				Field newField = null;
 				// The list starts at 109 fields and is trimmed down toward 49. Once it is at that
 				// size, each field leaving the left edge is cleared and reused at the right end
 				// instead of being recreated. The new field is placed 1 unit past the current last
@@ -670,16 +670,16 @@ public class GameManager : Singleton<GameManager>
 				if( _fieldList.Count > 48){
 					Destroy(old.gameObject);
 				}else if( _fieldList.Count == 48){
-					f2 = old;
-					f2.Clear();
-					SetupField( f2 , new Vector3( _fieldList[_fieldList.Count-1].transform.localPosition.x+1.0f , 0.0f , 5.0f ) , false , _fieldNum );
+					newField = old;
+					newField.Clear();
+					SetupField( newField , new Vector3( _fieldList[_fieldList.Count-1].transform.localPosition.x+1.0f , 0.0f , 5.0f ) , false , _fieldNum );
 				}else{
-					f2 = CreateField( new Vector3( _fieldList[_fieldList.Count-1].transform.localPosition.x+1.0f , 0.0f , 5.0f ) , false , _fieldNum );
+					newField = CreateField( new Vector3( _fieldList[_fieldList.Count-1].transform.localPosition.x+1.0f , 0.0f , 5.0f ) , false , _fieldNum );
 				}
 				
-				if(f2 != null)
+				if(newField != null)
 				{
-					_fieldList.Add(f2);
+					_fieldList.Add(newField);
 					_fieldNum++;
 				}
 				
@@ -733,8 +733,6 @@ public class GameManager : Singleton<GameManager>
 		}
 
 		// 衝突判定
-		Field field = _fieldList[kChechFieldID] ;
-
 		UpdateCollision( isReversed );
 		
 		// 走行距離などのUI処理
@@ -848,13 +846,13 @@ public class GameManager : Singleton<GameManager>
 		Func<float , float , bool> check_crush = Compare_Less;
 		Func<float , float , bool> check_colid = Compare_Greater;
 		Func<float , float , bool> gravity_min_check = Compare_Less;
-		Func<float , float , bool> y_posy_min_check = Compare_Less;
+		Func<float , float , bool> pos_y_min_check = Compare_Less;
 		if(is_reverse)
         {
 			check_crush = Compare_Greater;
 			check_colid = Compare_Less;
 			gravity_min_check = Compare_Greater;
-			y_posy_min_check = Compare_Greater;
+			pos_y_min_check = Compare_Greater;
 		}
 		// Damage happens when the player is more than 0.1 below the field surface (or above it
 		// when reversed), i.e. when the ground has risen into the player.
@@ -881,7 +879,7 @@ public class GameManager : Singleton<GameManager>
 		Vector3 pos = player.transform.localPosition ;
 		pos.y += _gravity;
 		// ふんだらSE
-		if( y_posy_min_check(pos.y , field.transform.position.y ) ){
+		if( pos_y_min_check(pos.y , field.transform.position.y ) ){
 			if(_stepSeIgnore)
 				_stepSeIgnore = false;
 			else
@@ -915,7 +913,7 @@ public class GameManager : Singleton<GameManager>
 					GameObject fire = Instantiate(_fire) as GameObject ;
 					if (field.id%4 ==0)
 						fire.GetComponent<exSprite>().color = new Color32(241,196,15,255);
-					Single scale = UnityEngine.Random.Range(0.025f,0.040f);
+					float scale = UnityEngine.Random.Range(0.025f,0.040f);
 					fire.transform.localScale = new Vector3(scale,scale,-1.0f);
 					fire.transform.parent = _fieldList[kChechFieldID+UnityEngine.Random.Range(8,16)].transform;
 					fire.transform.localPosition = new Vector3(0.0f , 0.005f , -1.0f) ;
@@ -1024,11 +1022,11 @@ public class GameManager : Singleton<GameManager>
         }
 		// At meter 0 the id is 12, so the id > 100 check skips a panel at the start.
 		if( field.id > 100 && (field.id - kChechFieldID)%1000 == 0 ){
-			Panel1000m b = Instantiate(_1000mBoarder) as Panel1000m;
-			b.transform.parent = field.transform;
-			b.ParentField = field;
-			b.SetNumber( (field.id - kChechFieldID)/1000 );
-			b.transform.localPosition = new Vector3(0.5f , 0.0f , -0.5f);
+			Panel1000m panel = Instantiate(_1000mBoarder) as Panel1000m;
+			panel.transform.parent = field.transform;
+			panel.ParentField = field;
+			panel.SetNumber( (field.id - kChechFieldID)/1000 );
+			panel.transform.localPosition = new Vector3(0.5f , 0.0f , -0.5f);
 		}
 		UpdateSlope(false);
 
@@ -1150,33 +1148,31 @@ public class GameManager : Singleton<GameManager>
 		
 		Slope.Type type = list[UnityEngine.Random.Range(0,list.Count)];
 		
-		int defaultCreate = 5;
-        int length = defaultCreate;
 		if(UnityEngine.Input.GetKey( "a" ))
         {
 			type = Slope.Type.None;
 		}
-		int l = 1 ;
+		int length = 1 ;
 		// Random.Range with ints excludes its maximum, so near the height limit the range
 		// collapses to length 1.
 		if( type == Slope.Type.Upper )
-			l = UnityEngine.Random.Range(1,Mathf.Abs(5-height)) ;
+			length = UnityEngine.Random.Range(1,Mathf.Abs(5-height)) ;
 		else if( type == Slope.Type.Lower )
-			l = UnityEngine.Random.Range(1,Mathf.Abs(-4-height)) ;
+			length = UnityEngine.Random.Range(1,Mathf.Abs(-4-height)) ;
 		else if( type == Slope.Type.NoneJump){
-			l = 1 ;
+			length = 1 ;
 		}
 		else
-			l = UnityEngine.Random.Range(wavelength,wavelength+5) ;
+			length = UnityEngine.Random.Range(wavelength,wavelength+5) ;
 
 		// The slope that covers clap distance + 30 m becomes a celebration stretch of 3·wavelength
 		// fields.
-		if( startPos < _clapDistance + 30.0f && _clapDistance + 30.0f < startPos + l){
+		if( startPos < _clapDistance + 30.0f && _clapDistance + 30.0f < startPos + length){
 			type = Slope.Type.Punctuate ;
-			l = wavelength*3;
+			length = wavelength*3;
 		}
 		
-		return new Slope(type , startPos+1, l );
+		return new Slope(type , startPos+1, length );
 	}
 	
 	// 反転

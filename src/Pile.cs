@@ -37,7 +37,7 @@ public class Pile : MonoBehaviour {
 	/// <summary>
 	/// def_height is the field's world height; it ends one step above it (Lower) or below (Upper).
 	/// </summary>
-	public void Setup(float def_height, global::Slope.Pile pile) {
+	public void Setup(float def_height, Slope.Pile pile) {
 		y_start = def_height;
 		y_end = def_height + (pile == Slope.Pile.Upper ? -1.0f : 1.0f);
 	}

@@ -12,10 +12,10 @@ public class TapPoint : MonoBehaviour {
 	
 	public bool isReverse;
 	
-	private float backup_y;
+	private float backup_scale_y;
 	
 	void Start () {
-		backup_y = transform.localScale.y;
+		backup_scale_y = transform.localScale.y;
 	}
 	
 	void Update () {
@@ -36,7 +36,7 @@ public class TapPoint : MonoBehaviour {
 			{
 				if(isValid == false && isIdle == true)
 				{
-					iTween.ScaleTo(gameObject, iTween.Hash("y", backup_y, "islocal", true, "time", 0.25f, "oncomplete", "OnCompleteIn"));
+					iTween.ScaleTo(gameObject, iTween.Hash("y", backup_scale_y, "islocal", true, "time", 0.25f, "oncomplete", "OnCompleteIn"));
 					isIdle = false;
 				}
 			}
@@ -55,7 +55,7 @@ public class TapPoint : MonoBehaviour {
 			{
 				if(isValid == false && isIdle == true)
 				{
-					iTween.ScaleTo(gameObject, iTween.Hash("y", backup_y, "islocal", true, "time", 0.25f, "oncomplete", "OnCompleteIn"));
+					iTween.ScaleTo(gameObject, iTween.Hash("y", backup_scale_y, "islocal", true, "time", 0.25f, "oncomplete", "OnCompleteIn"));
 					isIdle = false;
 				}
 			}

@@ -17,7 +17,7 @@ public class AchievementChecker : Singleton<AchievementChecker>
     {
         foreach (var param in AchieveParam.Param)
         {
-            bool b = (PlayerPrefs.GetInt(Property.SaveVersion() + "GP_UNLOCKED_" + param.NativeIDKey, 0) == 1);
+            bool unlocked = (PlayerPrefs.GetInt(Property.SaveVersion() + "GP_UNLOCKED_" + param.NativeIDKey, 0) == 1);
         }
 
     }

@@ -217,13 +217,12 @@ public class AchievementList : DataClassBase
 	/// </summary>
 	public InnerClass GetParam(int iID)
 	{
-		int num = m_Param.Length;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < m_Param.Length; i++)
 		{
-			InnerClass innerClass = m_Param[i];
-			if (innerClass.ID == iID)
+			InnerClass param = m_Param[i];
+			if (param.ID == iID)
 			{
-				return innerClass;
+				return param;
 			}
 		}
 		return null;

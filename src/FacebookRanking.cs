@@ -289,7 +289,7 @@ public class FacebookRanking : Singleton<FacebookRanking> {
 		}
 
 		// アプリ未導入ユーザーの除外及びスコア降順に並び代え
-		var q = from rd in users where rd.is_app_user == true orderby rd.score descending select rd;
+		var rankedUsers = from rd in users where rd.is_app_user == true orderby rd.score descending select rd;
 
 		// 自分のスコアがあるかどうか
 		int count = 0;
@@ -297,9 +297,9 @@ public class FacebookRanking : Singleton<FacebookRanking> {
 		bool hasMyData = false;
 		// If the player appears in the friends result, their entry is placed by its own position
 		// and not inserted again.
-		foreach (var r2 in q)
+		foreach (var entry in rankedUsers)
 		{
-			if(r2.uid == m_MyData.uid)
+			if(entry.uid == m_MyData.uid)
 			{
 				hasMyData = true;
 				break;
@@ -307,14 +307,14 @@ public class FacebookRanking : Singleton<FacebookRanking> {
 		}
 
 		// 有効な表示データ数だけ回す
-		foreach(var r1 in q)
+		foreach(var entry in rankedUsers)
 		{
 			// Entries with zero or negative score are skipped and do not take a rank number.
-			if(r1.score <= 0 )continue;
+			if(entry.score <= 0 )continue;
 
 			FacebookRankingItem newItem = null;
 			// MyDataがスコアを獲得している
-			if(hasMyData == false && r1.score < m_MyData.score )
+			if(hasMyData == false && entry.score < m_MyData.score )
 			{
 				hasMyData = true;
 				++count;
@@ -327,7 +327,7 @@ public class FacebookRanking : Singleton<FacebookRanking> {
 			}
 			++count;
 			// 割り当て
-			newItem = SetScoreDataToRankingItem(r1,count);
+			newItem = SetScoreDataToRankingItem(entry,count);
 			if(newItem != null)
 			{
 				m_RankItemList.Add(newItem);
@@ -371,7 +371,7 @@ public class FacebookRanking : Singleton<FacebookRanking> {
 		GameManager.Instance.SetupRecords();
 
 		// 友達の数によるアチーブチェック
-		int friendsNum = q.Count () - 1;
+		int friendsNum = rankedUsers.Count () - 1;
 		int[] achieves = AchievementChecker.Instance.CheckFriendCount(friendsNum);
 		if(achieves != null && achieves.Length > 0)
 		{

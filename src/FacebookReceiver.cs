@@ -274,14 +274,14 @@ public class FacebookReceiver : Singleton<FacebookReceiver>
     public void OnGetScoresCompleted(string param)
     {
         CheckJsonData(param);
-        var callbacks = userScoreDataDelegates;
+        var listCallback = userScoreDataDelegates;
         userScoreDataDelegates = null;
         // One score reply serves both the single-score and the list slot, and both are emptied up
         // front.
-        var callbacke = userScoreDataDelegate;
+        var singleCallback = userScoreDataDelegate;
         userScoreDataDelegate = null;
 
-        if (callbacks != null || callbacke != null)
+        if (listCallback != null || singleCallback != null)
         {
             JsonData json_data = JsonMapper.ToObject (param);
             JsonData scores = null;
@@ -347,35 +347,35 @@ public class FacebookReceiver : Singleton<FacebookReceiver>
             }
 
             List<FacebookUserScoreData> scoreDatas = JsonMapper.ToObject<List<FacebookUserScoreData>>(users.ToJson());
-            if(callbacke != null)
+            if(singleCallback != null)
             {
                 // The single-score caller gets the first user in the list; an empty user set
                 // throws before either callback is invoked.
-                callbacke(scoreDatas[0], new FacebookOperationResult(true));
+                singleCallback(scoreDatas[0], new FacebookOperationResult(true));
             }
-            if(callbacks != null)
+            if(listCallback != null)
             {
-                callbacks(scoreDatas, new FacebookOperationResult(true));
+                listCallback(scoreDatas, new FacebookOperationResult(true));
             }
         }
     }
 
     void OnGetScoresError(string param)
     {
-        var callbacks = userScoreDataDelegates;
+        var listCallback = userScoreDataDelegates;
         userScoreDataDelegates = null;
-        var callbacke = userScoreDataDelegate;
+        var singleCallback = userScoreDataDelegate;
         userScoreDataDelegate = null;
 
         // Both waiters get the same failure, list first, then single.
-        if (callbacks != null)
+        if (listCallback != null)
         {
-            callbacks(null, new FacebookOperationResult(false, new Exception(param)));
+            listCallback(null, new FacebookOperationResult(false, new Exception(param)));
         }
 
-        if(callbacke != null)
+        if(singleCallback != null)
         {
-            callbacke(null, new FacebookOperationResult(false, new Exception(param)));
+            singleCallback(null, new FacebookOperationResult(false, new Exception(param)));
         }
     }
 

@@ -78,11 +78,11 @@ public class GameCenterHelper
 	/// </summary>
 	public bool AchievementProgressAdd(string achievementID, float percentageToAdd)
 	{
-		IAchievement a = GetAchievement(achievementID);
+		IAchievement achievement = GetAchievement(achievementID);
 
 		// 存在したのなら現在の状態にプラス
-		if (a != null) {
-				return AchievementProgress (achievementID, (float)a.percentCompleted + percentageToAdd);
+		if (achievement != null) {
+				return AchievementProgress (achievementID, (float)achievement.percentCompleted + percentageToAdd);
 		}else{
 			return AchievementProgress (achievementID, percentageToAdd);
 		}

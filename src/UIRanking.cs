@@ -55,7 +55,7 @@ public class UIRanking : UIController
     //--------------------------------
     // 引き継ぎモードトロフィー
     //--------------------------------
-    private GameObject[] m_MyTrackRecords = new GameObject[11];
+    private GameObject[] m_MyTrackRecords = new GameObject[(int)SaveData.TRACK_RECORD.ELEMENT_NUM];
 
     //-------------------------------------
     // 表示開始時の処理
@@ -141,7 +141,7 @@ public class UIRanking : UIController
         if (track_icons != null)
         {
             // Each trophy icon is looked up by a two-digit child name, so index 3 expects "Sprite
-            // (rank_03)". The array holds 11 entries, so ELEMENT_NUM must not exceed 11.
+            // (rank_03)".
             for (int i = 0; i < (int)SaveData.TRACK_RECORD.ELEMENT_NUM; i++)
             {
                 Transform icon = track_icons.FindChild("Sprite (rank_" + i.ToString("D2") + ")");
@@ -268,11 +268,11 @@ public class UIRanking : UIController
                 NGUITools.SetActive(m_RankingPanelList[i].gameObject, true);
 
                 SaveData.TRACK_RECORD track_record = SaveData.TRACK_RECORD.NONE;
-                int stock;
+                int track_record_value;
                 // A track record that is not an integer falls back to NONE.
-                if (int.TryParse(list[i].track_record, out stock))
+                if (int.TryParse(list[i].track_record, out track_record_value))
                 {
-                    track_record = (SaveData.TRACK_RECORD)stock;
+                    track_record = (SaveData.TRACK_RECORD)track_record_value;
                 }
                 // An entry counts as the player's own when both name and score match, so another
                 // player with the same name and score is also highlighted.

@@ -108,11 +108,11 @@ public class UIRankingPanel : MonoBehaviour
         }
 
         // 引き継ぎフラグを立てるための処理
-        foreach( UISprite removeSprite in m_TrackRecords )
+        foreach( UISprite trackRecordSprite in m_TrackRecords )
         {
             // All trophy icons are cleared before one is set, since a reused panel may still show
             // the previous entry's trophy.
-            NGUITools.SetActive(removeSprite.gameObject, false );
+            NGUITools.SetActive(trackRecordSprite.gameObject, false );
         }
 
         if (track_record != SaveData.TRACK_RECORD.NONE)

@@ -15,20 +15,20 @@ public class UIRecommendApp : UIController{
 	private string display_name = "portrait";
 
 	public override void Open(){
-		string market_name = "portrait";
+		string window = "portrait";
 		if( App.GameControl.LandscapeMode ){
-			market_name = "landscape";
+			window = "landscape";
 		}
 		// The window parameter tells the server which layout to serve, portrait or landscape.
-		m_WebView = App.CreateWebView( Property.ApiUrl + "ads/pickuplist?app=" + Property.BundleIdentifier + "&window=" + market_name + "&market=" + GameControllerBase.MarketName(), this.OnEvent, true );
+		m_WebView = App.CreateWebView( Property.ApiUrl + "ads/pickuplist?app=" + Property.BundleIdentifier + "&window=" + window + "&market=" + GameControllerBase.MarketName(), this.OnEvent, true );
 		if( m_WebView != null ){
-			float offset_y = 0.2f;
+			float percent = 0.2f;
 			if( App.GameControl.LandscapeMode ){
-				offset_y = 0.1f;
+				percent = 0.1f;
 			}
 			// The bottom margin is a share of screen width, e.g. 1080 px wide in portrait gives
 			// 216 px, in landscape 108 px, leaving room below the page.
-			int bottom = (int)(Screen.width * offset_y);
+			int bottom = (int)(Screen.width * percent);
 			m_WebView.SetMargins(0, 0, 0, bottom);
 		}
 

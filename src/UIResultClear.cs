@@ -43,7 +43,7 @@ public class UIResultClear : UIRetryMenuBase{
 		// ラベル設定
 		Transform t = parent.FindChild( "Panel Rank" );
 		if (t != null) {
-			m_PanelRank = t.gameObject.gameObject;
+			m_PanelRank = t.gameObject;
 			if( m_PanelRank != null ){
 				t = m_PanelRank.transform.FindChild( "Label Rank" );
 				if (t != null) {
@@ -62,15 +62,15 @@ public class UIResultClear : UIRetryMenuBase{
 			m_BestScoreLabel = t.gameObject.GetComponent<UILabel>();
 		}
 		
-		Func<Transform, string, UISprite> findSprite = (parent2, obj_name) => {
-			if (parent2 == null) {
+		Func<Transform, string, UISprite> findSprite = (panel, obj_name) => {
+			if (panel == null) {
 				return null;
 			}
-			Transform t2 = parent2.FindChild(obj_name);
-			if (t2 == null) {
+			Transform child = panel.FindChild(obj_name);
+			if (child == null) {
 				return null;
 			}
-			return t2.gameObject.GetComponent<UISprite>();
+			return child.gameObject.GetComponent<UISprite>();
 		};
 
 		// 星ゲット用スプライト
@@ -98,10 +98,10 @@ public class UIResultClear : UIRetryMenuBase{
 			return;
 		}
 
-		float width  = Screen.width/960f;
-		float height = Screen.height/480f;
+		float scale_x = Screen.width/960f;
+		float scale_y = Screen.height/480f;
 		
-		if(GUI.Button( new Rect(0, 0, (64*width), (64*height)), "-" )) {
+		if(GUI.Button( new Rect(0, 0, (64*scale_x), (64*scale_y)), "-" )) {
 			// Stepping wraps at both ends of the title list.
 			m_debugHonor--;
 			if( m_debugHonor < 0 ){
@@ -110,7 +110,7 @@ public class UIResultClear : UIRetryMenuBase{
 			setDebugHonor();
 		}
 
-		if(GUI.Button( new Rect( 320 * width, 0, (64*width), (64*height) ), "-" )) {
+		if(GUI.Button( new Rect( 320 * scale_x, 0, (64*scale_x), (64*scale_y) ), "-" )) {
 			m_debugHonor++;
 			if( m_debugHonor >= App.GameControl.honorList.Param.Length ){
 				m_debugHonor = 0;
@@ -118,7 +118,7 @@ public class UIResultClear : UIRetryMenuBase{
 			setDebugHonor();
 		}
 
-		GUI.Button( new Rect(64 * width, 0, (256*width), (64*height)), App.GameControl.honorList.Param[m_debugHonor].MessageKey );
+		GUI.Button( new Rect(64 * scale_x, 0, (256*scale_x), (64*scale_y)), App.GameControl.honorList.Param[m_debugHonor].MessageKey );
 	}
 
 	void setDebugHonor(){

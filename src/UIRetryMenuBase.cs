@@ -31,18 +31,17 @@ public class UIRetryMenuBase : UIController{
 		AttachEventToButtonMessage( info.Object_Name, info.Function_Name );
 	}
 	protected void AttachEventToButtonMessage( string button_name, string event_func_name ){
-		Transform parent = transform;
 		// Missing buttons or buttons without UIButtonMessage are skipped.
-		Transform t = parent.FindChild( button_name );
+		Transform t = transform.FindChild( button_name );
 		if (t == null) {
 			return;
 		}
-		UIButtonMessage ret = t.gameObject.GetComponent<UIButtonMessage>();
-		if (ret == null) {
+		UIButtonMessage button_message = t.gameObject.GetComponent<UIButtonMessage>();
+		if (button_message == null) {
 			return;
 		}
-		ret.target = (this.gameObject);
-		ret.functionName = event_func_name;
+		button_message.target = (this.gameObject);
+		button_message.functionName = event_func_name;
 	}
 
 	// タイトルへ戻るボタン

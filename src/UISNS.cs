@@ -39,9 +39,9 @@ public class UISNS : UIController {
 
 	// SNSボタンの有効化確認
 	void CheckSNSButton(){
-		bool isTwitterEnable = true;	//端末にアプリが入ってるかどうか
+		bool isLineInstalled = true;	//端末にアプリが入ってるかどうか
 		
-		isTwitterEnable = Native.checkInstallPackage("jp.naver.line.android");	//LINEの存在チェック
+		isLineInstalled = Native.checkInstallPackage("jp.naver.line.android");	//LINEの存在チェック
 
 		NGUITools.SetActive( m_LineButton, Native.checkInstallPackage("jp.naver.line.android") );
 		// The Google+ button is always hidden here.

@@ -92,13 +92,13 @@ public class ApplicationManager : Singleton<ApplicationManager> {
 	void Start()
 	{
         // The leading space is part of the object name, e.g. "UI Root (2D) Portrait".
-        string Camara = " Portrait";
+        string orientationSuffix = " Portrait";
         if (App.GameControl.LandscapeMode) 
         {
-			Camara = " Landscape";
+			orientationSuffix = " Landscape";
         }
 
-        GameObject obj = GameObject.Find("UI Root (2D)" + Camara);
+        GameObject obj = GameObject.Find("UI Root (2D)" + orientationSuffix);
         if (obj != null) 
         {
             m_UIManager = obj.GetComponent<UIManager>();

@@ -19,7 +19,7 @@ public class EX2D_Button : MonoBehaviour {
 		get{ return m_NormalScale; }
 	}
 	
-	private OnButtonPressedDelegate MethodDelegate;
+	private OnButtonPressedDelegate OnPressedDelegate;
 	private OnButtonTouchedDelegate OnTouchedDelegate;
 	private OnButtonLongPressedDelegate OnLongPressMethodDelegate;
 
@@ -75,7 +75,7 @@ public class EX2D_Button : MonoBehaviour {
 		// Without a controller on CallBackClass no delegates are set and all callbacks do nothing.
 		if (CallBackClass != null && CallBackClass.GetComponent<EX2D_GUIController>() != null)
 		{
-			MethodDelegate = new OnButtonPressedDelegate( CallBackClass.GetComponent<EX2D_GUIController>().OnButtonPressed );
+			OnPressedDelegate = new OnButtonPressedDelegate( CallBackClass.GetComponent<EX2D_GUIController>().OnButtonPressed );
 			OnTouchedDelegate = new OnButtonTouchedDelegate( CallBackClass.GetComponent<EX2D_GUIController>().OnButtonTouched );
 			OnLongPressMethodDelegate = new OnButtonLongPressedDelegate( CallBackClass.GetComponent<EX2D_GUIController>().OnButtonLongPressed );
 		}
@@ -172,9 +172,9 @@ public class EX2D_Button : MonoBehaviour {
 		}
 
 		// コールバック
-		if(MethodDelegate != null)
+		if(OnPressedDelegate != null)
 		{
-			MethodDelegate(this);
+			OnPressedDelegate(this);
 		}
 	}
 

@@ -213,8 +213,7 @@ public class EX2D_GUIController : MonoBehaviour
 			{
 				// A subclass can return false from OnTouchEnded (for example after a scroll) to
 				// cancel the tap.
-				bool aCheck = OnTouchEnded();
-				if(aCheck)
+				if(OnTouchEnded())
 				{
 					Ray ray = GUICamera.ScreenPointToRay(anInputPosition);
 					RaycastHit hitInfo;

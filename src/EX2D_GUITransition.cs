@@ -17,8 +17,7 @@ public static class EX2D_GUITransition
 		// completion message is sent, so the panel stays in Opening or Closing.
 		try
 		{
-			System.Type aType = typeof(EX2D_GUITransition);
-			aType.GetMethod(iAnimation).Invoke(null, new object[] { aObject });
+			typeof(EX2D_GUITransition).GetMethod(iAnimation).Invoke(null, new object[] { aObject });
 		}
 		catch (System.Exception e)
 		{
@@ -173,12 +172,12 @@ public static class EX2D_GUITransition
 
 	static void SetAlphaToExBorders(exSpriteBorder[] borders, float alpha)
 	{
-		foreach (exSpriteBorder sp in borders)
+		foreach (exSpriteBorder border in borders)
 		{
-			Color color = sp.color;
+			Color color = border.color;
 			color.a = alpha;
-			sp.color = color;
-			sp.Commit();
+			border.color = color;
+			border.Commit();
 		}
 	}
 }

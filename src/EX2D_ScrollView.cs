@@ -68,7 +68,7 @@ public class EX2D_ScrollView : MonoBehaviour
 	{
 		if (mLocatorTransform != null)
 		{
-			mLocatorTransform.transform.localPosition = new Vector3(0f, 0f, ScrollViewContentZ);
+			mLocatorTransform.localPosition = new Vector3(0f, 0f, ScrollViewContentZ);
 
 			if (mDeltaPositionList != null && mDeltaPositionList.Count > 0)
 			{
@@ -81,16 +81,15 @@ public class EX2D_ScrollView : MonoBehaviour
 	{
 		if (mLocatorTransform == null)
 		{
-			GameObject aGO = new GameObject();
-			mLocatorTransform = aGO.transform;
+			mLocatorTransform = new GameObject().transform;
 			
 			// The new object has no scripts yet, so this loop finds nothing to destroy.
 			List<MonoBehaviour> monoBehaviourList = new List<MonoBehaviour>(mLocatorTransform.GetComponentsInChildren<MonoBehaviour>());
 			monoBehaviourList.ForEach((MonoBehaviour aMonoBehaviour) => { Destroy(aMonoBehaviour); });
 
 			mLocatorTransform.name = "ScrollViewContent";
-			mLocatorTransform.transform.parent = transform;
-			mLocatorTransform.transform.localPosition = new Vector3(0f, 0f, ScrollViewContentZ);
+			mLocatorTransform.parent = transform;
+			mLocatorTransform.localPosition = new Vector3(0f, 0f, ScrollViewContentZ);
 		}
 	}
 	
@@ -109,7 +108,7 @@ public class EX2D_ScrollView : MonoBehaviour
 	/// </summary>
 	public float GetScrollPosition()
 	{
-		return (mLocatorTransform.transform.localPosition.y / ScrollContentSize.y);
+		return (mLocatorTransform.localPosition.y / ScrollContentSize.y);
 	}
 
 	/// <summary>
@@ -118,8 +117,7 @@ public class EX2D_ScrollView : MonoBehaviour
 	/// </summary>
 	public void SetPageIndex(int iPageIndex)
 	{
-		Vector3 pos = mLocatorTransform.transform.localPosition;
-		Vector3 targetPos = pos;
+		Vector3 targetPos = mLocatorTransform.localPosition;
 		
 		if(direction == EX2D_ScrollView_Direction.Horizontal)
 			targetPos.x = iPageIndex * ScrollViewSize.x * -1f;
@@ -127,7 +125,7 @@ public class EX2D_ScrollView : MonoBehaviour
 			targetPos.y = iPageIndex * ScrollViewSize.y;
 
 		mTargetPage = iPageIndex;
-		mLocatorTransform.transform.localPosition = targetPos;
+		mLocatorTransform.localPosition = targetPos;
 		
 		CurrentPage = iPageIndex;
 		
@@ -226,7 +224,7 @@ public class EX2D_ScrollView : MonoBehaviour
 		else
 		{deltaPosition.x = 0f;}
 		
-		mLocatorTransform.transform.Translate(deltaPosition);
+		mLocatorTransform.Translate(deltaPosition);
 	}
 
 	public bool IsScrolling()
@@ -274,20 +272,20 @@ public class EX2D_ScrollView : MonoBehaviour
 		// 터치를 땔때
 		if (phase == TouchPhase.Ended && mIsMovePage == false && ScrollType == EX2D_ScrollView_ScrollType.Paging)
 		{
-			Vector3 pos = mLocatorTransform.transform.localPosition;
-			int halfPage;
+			Vector3 pos = mLocatorTransform.localPosition;
+			int nearestPage;
 			
 			if(direction == EX2D_ScrollView_Direction.Horizontal)
 			{
 				// Snaps to the nearest page, for example x = -1300 with width 800 gives
 				// round(-1.625) = -2, so page 2.
-				halfPage = Mathf.RoundToInt(pos.x / ScrollViewSize.x);
-				mTargetPage = halfPage * -1;
+				nearestPage = Mathf.RoundToInt(pos.x / ScrollViewSize.x);
+				mTargetPage = nearestPage * -1;
 			}
 			else
 			{
-				halfPage = Mathf.RoundToInt(pos.y / ScrollViewSize.y);
-				mTargetPage = halfPage;
+				nearestPage = Mathf.RoundToInt(pos.y / ScrollViewSize.y);
+				mTargetPage = nearestPage;
 			}
 			
 			mTargetPage = Mathf.Clamp(mTargetPage, 0, MaxPage - 1);
@@ -326,7 +324,7 @@ public class EX2D_ScrollView : MonoBehaviour
 			{
 				if (mTargetPage != -1)
 				{
-					Vector3 originPos = mLocatorTransform.transform.localPosition;
+					Vector3 originPos = mLocatorTransform.localPosition;
 					Vector3 anchorPos = originPos;
 					
 					if (direction == EX2D_ScrollView_Direction.Horizontal)
@@ -341,7 +339,7 @@ public class EX2D_ScrollView : MonoBehaviour
 					// Eases a fraction BounceSpeed*dt of the remaining distance each frame, and
 					// stops once a step is shorter than |(1,1,1)|*SleepMagnitude.
 					Vector3 position = Vector3.Lerp(originPos, anchorPos, Time.deltaTime * BounceSpeed);
-					mLocatorTransform.transform.localPosition = position;
+					mLocatorTransform.localPosition = position;
 					
 					if((position - originPos).magnitude < Vector3.one.magnitude * SleepMagnitude)
 					{
@@ -358,18 +356,18 @@ public class EX2D_ScrollView : MonoBehaviour
 			}
 			else if(ScrollType == EX2D_ScrollView_ScrollType.Bounce)
 			{
-				Vector3 originPos = mLocatorTransform.transform.localPosition;
+				Vector3 originPos = mLocatorTransform.localPosition;
 				Vector3 anchorPos = originPos;
 
 				if (direction == EX2D_ScrollView_Direction.Horizontal)
 				{	
 					// Outside the content bounds the view springs back to the edge; inside them it
 					// keeps coasting with momentum.
-					if(mLocatorTransform.transform.localPosition.x < (ScrollContentSize.x - ScrollViewSize.x) * -1f)
+					if(mLocatorTransform.localPosition.x < (ScrollContentSize.x - ScrollViewSize.x) * -1f)
 					{
 						anchorPos.x = (ScrollContentSize.x - ScrollViewSize.x) * -1f;
 					}
-					else if(mLocatorTransform.transform.localPosition.x > 0f)
+					else if(mLocatorTransform.localPosition.x > 0f)
 					{
 						anchorPos.x = 0f;
 					}
@@ -380,11 +378,11 @@ public class EX2D_ScrollView : MonoBehaviour
 				}
 				else
 				{	
-					if(mLocatorTransform.transform.localPosition.y > ScrollContentSize.y)
+					if(mLocatorTransform.localPosition.y > ScrollContentSize.y)
 					{
 						anchorPos.y = ScrollContentSize.y;
 					}
-					else if(mLocatorTransform.transform.localPosition.y < 0)
+					else if(mLocatorTransform.localPosition.y < 0)
 					{
 						anchorPos.y = 0;
 					}
@@ -403,7 +401,7 @@ public class EX2D_ScrollView : MonoBehaviour
 					enabled = false;
 					mIsMovePage = false;
 				}
-				mLocatorTransform.transform.localPosition = position;
+				mLocatorTransform.localPosition = position;
 			}
 		}
 

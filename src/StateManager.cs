@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class StateManager<TState, TOwner> where TOwner : MonoBehaviour
 {
-	private Dictionary<TState, State<TOwner>> m_StateList = new Dictionary<TState, State<TOwner>>();
+	private Dictionary<TState, State<TOwner>> m_States = new Dictionary<TState, State<TOwner>>();
 
 	private State<TOwner> m_CurrentState;
 
@@ -26,7 +26,7 @@ public class StateManager<TState, TOwner> where TOwner : MonoBehaviour
 	{
 		State<TOwner> state = owner.gameObject.AddComponent(state_type) as State<TOwner>;
 		state.Owner = owner;
-		m_StateList[state_no] = state;
+		m_States[state_no] = state;
 	}
 
 	public void Change(TState state_no)
@@ -38,7 +38,7 @@ public class StateManager<TState, TOwner> where TOwner : MonoBehaviour
 
 		// The number is set before OnEnter, so code run from OnEnter already sees the new state.
 		m_CurrentStateNo = state_no;
-		m_CurrentState = m_StateList[state_no];
+		m_CurrentState = m_States[state_no];
 		m_CurrentState.OnEnter();
 	}
 }

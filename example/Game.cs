@@ -118,7 +118,7 @@ namespace Player
 						break;
 					case "tap":
 						{
-							Vector3 p = w.Count > 2 ? new Vector3(F(w[1]), F(w[2]), 0f) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+							Vector3 p = w.Count > 2 ? new Vector3(ParseFloat(w[1]), ParseFloat(w[2]), 0f) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 							EngineHost.MouseDown(p);
 							Frames(1);
 							EngineHost.MouseUp(p);
@@ -173,7 +173,7 @@ namespace Player
 			}
 		}
 
-		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+		static float ParseFloat(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
 		// send PATH METHOD [ARG]: PATH may be quoted; unquoted, the longest run of words naming an object is taken.
 		void Send(List<string> w)
@@ -191,11 +191,11 @@ namespace Player
 			// \b (backspace), \n, \t and \\ in the argument stand for those characters.
 			string arg = Unquote(string.Join(" ", w.GetRange(next + 1, w.Count - next - 1)))
 				.Replace("\\\\", "\0").Replace("\\b", "\b").Replace("\\n", "\n").Replace("\\t", "\t").Replace("\0", "\\");
-			go.SendMessage(method, Convert(go, method, arg));
+			go.SendMessage(method, ArgumentFor(go, method, arg));
 		}
 
 		// The argument as the receiving method takes it (int, float, bool, an object's path, or the string).
-		object Convert(GameObject go, string method, string arg)
+		object ArgumentFor(GameObject go, string method, string arg)
 		{
 			foreach (Component c in go.GetComponents<Component>())
 			{
@@ -273,8 +273,8 @@ namespace Player
 				StringBuilder one = new StringBuilder();
 				Dump(c.gameObject, depth + 1, one);
 				string s = one.ToString();
-				int k = depth * 2 + 2;
-				string shape = System.Text.RegularExpressions.Regex.Replace(c.name, "[0-9]", "") + s.Substring(k + c.name.Length);
+				int indent = depth * 2 + 2;
+				string shape = System.Text.RegularExpressions.Regex.Replace(c.name, "[0-9]", "") + s.Substring(indent + c.name.Length);
 				if (prev != null && shape == prevShape) { count++; continue; }
 				Flush(sb, prev, count);
 				prev = s;

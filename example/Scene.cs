@@ -325,11 +325,11 @@ namespace Player
 			// friends' ranking.
 			Button(m, "Button FB", m, "OnPushFBLogin");
 			Sprite(m, "Button FB/Icon", "fb_icon");
-			UILabel fb0 = Label(m, "Button FB/Label", "");
-			UILabel fb1 = Label(m, "Label FB Ranking", "");
+			UILabel fbButtonLabel = Label(m, "Button FB/Label", "");
+			UILabel fbRankingLabel = Label(m, "Label FB Ranking", "");
 			// Shown only when LINE is installed; the menu has no LINE handler of its own, so it opens the share menu.
 			Button(m, "Line", m, "OnPushSNS", "LINE");
-			FacebookRankingTargets = new[] { fb0, fb1 };
+			FacebookRankingTargets = new[] { fbButtonLabel, fbRankingLabel };
 		}
 
 		UILabel[] FacebookRankingTargets;

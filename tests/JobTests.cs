@@ -1,4 +1,4 @@
-// One test a job (JOBS.md), each driving the game through the example with the commands a player types.
+// One test a feature of the game, each driving the game through the example with the commands a player types.
 using UnityEngine;
 using Xunit;
 
@@ -6,7 +6,7 @@ namespace Game.Tests
 {
 	public class JobTests
 	{
-		const string R = "UI Root (2D) Portrait";
+		const string R = Player.Scene.UIRootName;
 
 		static Player.Game Start(Harness h, Action<Player.Options> more = null)
 		{
@@ -21,7 +21,7 @@ namespace Game.Tests
 			return g;
 		}
 
-		static void Name(Harness h, string name)
+		static void EnterName(Harness h, string name)
 		{
 			h.Run("send " + R + "/RegisterRanking/Input OnInput " + name, "click " + R + "/RegisterRanking/Button OK", "frames 5");
 		}
@@ -98,10 +98,10 @@ namespace Game.Tests
 			using var h = new Harness();
 			var g = Crash(h);
 			h.Run("click " + R + "/Result/Panel Rank/Button Title", "frames 5");
-			Name(h, "B-b");
+			EnterName(h, "B-b");
 			Assert.True(g.Find(R + "/RegisterRanking/Name Alert").activeInHierarchy);
 			h.Run("click " + R + "/RegisterRanking/Name Alert/Button OK", "frames 5");
-			Name(h, "\\b\\b\\bBob");
+			EnterName(h, "\\b\\b\\bBob");
 			h.Run("frames 100");
 			Assert.Equal("Bob", PlayerPrefs.GetString(Property.SaveVersion() + "UserName"));
 			string got = await new HttpClient().GetStringAsync(g.Server.Url + "ranking/get?app=12&name=Bob&order=desc&num=10");
@@ -115,14 +115,14 @@ namespace Game.Tests
 			using var first = new Harness();
 			var server = Crash(first).Server;
 			first.Run("click " + R + "/Result/Panel Rank/Button Title", "frames 5");
-			Name(first, "Ann");
+			EnterName(first, "Ann");
 			first.Run("frames 100");
 			int ann = PlayerPrefs.GetInt("myRecord");
 			using var h = new Harness();
 			var g = Start(h);
 			Property.ApiUrl = server.Url;   // a second phone, on the first one's server
 			h.Run("click " + R + "/Menu/Button Start", "tap", "frames 600", "click " + R + "/Result/Panel Rank/Button Title", "frames 5");
-			Name(h, "Bob");
+			EnterName(h, "Bob");
 			h.Run("frames 100", "click " + R + "/Menu/Button Ranking", "frames 80");
 			string r = g.Dump(R + "/Ranking");
 			string rows = string.Join(", ", System.Text.RegularExpressions.Regex.Matches(r, "Label Name \"([^\"]*)\"\\s+Label Score \"([^\"]*)\"\\s+Rank\\s+Sprite (\\w+)")
@@ -168,7 +168,7 @@ namespace Game.Tests
 			h.Run("click " + R + "/Menu/Button Start", "frames 600", "click " + R + "/Result/Panel Rank/Button Title", "click " + R + "/RegisterRanking/Button Cancel", "frames 100");
 			Assert.Contains("field62 <field>\n      FB Flag(Clone)", g.Dump("Game"));
 			h.Run("click " + R + "/Menu/Button Ranking", "frames 5");
-			Name(h, "Ann");
+			EnterName(h, "Ann");
 			h.Run("frames 200");
 			UIRankingPanel own = g.Find(R + "/Ranking/DraggablePanel/Grid/Item_00").GetComponent<UIRankingPanel>();
 			own.SetRankScore(1, "Alex M", "1250 m", SaveData.TRACK_RECORD.NONE, true, "1");
@@ -195,7 +195,7 @@ namespace Game.Tests
 		public void WebPages_RecommendLinkOpensBrowserCloseRestoresAds()
 		{
 			using var h = new Harness();
-			var g = Start(h);
+			Start(h);
 			h.Run("click " + R + "/Menu/Button Recommend", "frames 30", "send WebView CallFromJS http://x");
 			Assert.Contains("/ads/pickuplist?app=" + Property.BundleIdentifier + "&window=portrait&market=googleplay", h.Output);
 			Assert.Contains("OpenURL: http://x", h.Output);
@@ -296,7 +296,7 @@ namespace Game.Tests
 		{
 			using var h = new Harness();
 			Panel p = null;
-			var g = Start(h, o => o.BeforeFirstFrame = s =>
+			Start(h, o => o.BeforeFirstFrame = s =>
 			{
 				GameObject cam = new GameObject("GUI Camera");
 				Camera c = cam.AddComponent<Camera>();

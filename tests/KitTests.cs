@@ -29,7 +29,7 @@ namespace Game.Tests
 		static KitPanel Kit(Harness h, Action<GameObject> build = null)
 		{
 			h.Start();
-			h.Game.Find("UI Root (2D) Portrait/Menu").SetActive(false);   // else its Escape quits the game
+			h.Game.Find(UI + "Menu").SetActive(false);   // else its Escape quits the game
 			GameObject cam = new GameObject("Kit Camera");
 			cam.transform.position = new Vector3(0, 0, -10);
 			Camera c = cam.AddComponent<Camera>();
@@ -289,10 +289,10 @@ namespace Game.Tests
 
 		// ---- pictures ----
 
-		static byte[] Picture(Player.Game g, string uid, int w, int hgt)
+		static byte[] Picture(Player.Game g, string uid, int w, int height)
 		{
 			using HttpClient c = new HttpClient();
-			return c.GetByteArrayAsync(g.Server.Url + uid + "/picture?width=" + w + "&height=" + hgt).Result;
+			return c.GetByteArrayAsync(g.Server.Url + uid + "/picture?width=" + w + "&height=" + height).Result;
 		}
 
 		static EX2D_FacebookPhoto Photo(string name)
@@ -362,8 +362,7 @@ namespace Game.Tests
 			List<string> got = new List<string>();
 			foreach (string uid in new[] { "1", "missing", "2", "3" })
 			{
-				string u = uid;
-				TextureFactory.LoadTexture(g.Server.Url + (u == "missing" ? u : u + "/picture?width=" + u + "&height=5"), t => got.Add(u + ":" + t.width));
+				TextureFactory.LoadTexture(g.Server.Url + (uid == "missing" ? uid : uid + "/picture?width=" + uid + "&height=5"), t => got.Add(uid + ":" + t.width));
 			}
 			h.Game.Frames(1);
 			Assert.True(got.Count <= 1);
@@ -405,7 +404,7 @@ namespace Game.Tests
 		}
 
 		// ---- web-view pages: "FORTUNE"/"MENU" change the application state, other lines are typed commands ----
-		const string UI = "UI Root (2D) Portrait/";
+		const string UI = Player.Scene.UIRootName + "/";
 
 		static void Do(Harness h, string lines)
 		{

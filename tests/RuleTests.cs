@@ -1,4 +1,4 @@
-// Rules, branches and error paths under the jobs (ranking, naming, Facebook, achievements, saving, results),
+// Rules, branches and error paths of the game (ranking, naming, Facebook, achievements, saving, results),
 // each driven through the game's own code as the example joins it.
 using System.Reflection;
 using System.Text.Json;
@@ -11,7 +11,7 @@ namespace Game.Tests
 {
 	public class RuleTests
 	{
-		const string UI = "UI Root (2D) Portrait/", Menu = UI + "Menu/", Reg = UI + "RegisterRanking/", Rank = UI + "Ranking/";
+		const string UI = Scene.UIRootName + "/", Menu = UI + "Menu/", Reg = UI + "RegisterRanking/", Rank = UI + "Ranking/";
 
 		// ---- helpers: a launch with saved prefs / a social graph, a run ended at a set distance ----
 
@@ -61,7 +61,7 @@ namespace Game.Tests
 
 		static string Common(Message.Common_msg k) { return App.UI.GetCommonMessage(k); }
 
-		static string V(string key) { return Property.SaveVersion() + key; }
+		static string SaveKey(string key) { return Property.SaveVersion() + key; }
 
 		/// The friends' ranking rows as "rank name score".
 		static string Rows(Player.Game g)
@@ -105,14 +105,14 @@ namespace Game.Tests
 		public void ReviewPrompt_OnceAFirstRunOf1000m()
 		{
 			using var h = new Harness();
-			var g = Launch(h, new Dictionary<string, int> { ["9999_RegisterFlag"] = 1 });
+			Launch(h, new Dictionary<string, int> { ["9999_RegisterFlag"] = 1 });
 			string review = "market://details?id=" + Property.BundleIdentifier;
 			Run(h, 999.9f);
 			Assert.Equal(0, Count(h, review));
 			ToTitle(h);
 			Run(h, 1000f);
 			Assert.Equal(1, Count(h, review));
-			Assert.Equal(1, PlayerPrefs.GetInt(V("REVIEW")));
+			Assert.Equal(1, PlayerPrefs.GetInt(SaveKey("REVIEW")));
 			ToTitle(h);
 			Run(h, 1500f);
 			Assert.Equal(1, Count(h, review));
@@ -139,7 +139,7 @@ namespace Game.Tests
 			TypeName(h, "Abc12");
 			h.Run("frames 120");
 			Assert.False(Shown(g, Reg.TrimEnd('/')));
-			Assert.Equal("Abc12", PlayerPrefs.GetString(V("UserName")));
+			Assert.Equal("Abc12", PlayerPrefs.GetString(SaveKey("UserName")));
 			Assert.True(Shown(g, Rank.TrimEnd('/')));
 		}
 
@@ -262,7 +262,7 @@ namespace Game.Tests
 		public void Facebook_ARunAboveTheFacebookBestIsPostedOnce()
 		{
 			using var h = new Harness();
-			var g = Launch(h, new Dictionary<string, int> { ["9999_RegisterFlag"] = 1 }, Graph(User(1, "Me", true, 1250)));
+			Launch(h, new Dictionary<string, int> { ["9999_RegisterFlag"] = 1 }, Graph(User(1, "Me", true, 1250)));
 			h.Run("click " + Menu + "Button FB", "frames 5");
 			Run(h, 1300f);
 			Assert.Equal(1, Count(h, "FacebookNative.postScore("));
@@ -281,7 +281,7 @@ namespace Game.Tests
 			h.Run("click " + Menu + "Button FB", "frames 5");
 			Assert.Equal(rows, Rows(g));
 			Assert.Equal(Common(Message.Common_msg.FB_RANKING), Text(g, Menu + "Label FB Ranking"));
-			Assert.Equal(1, PlayerPrefs.GetInt(V("FB_PressedConnectButton")));
+			Assert.Equal(1, PlayerPrefs.GetInt(SaveKey("FB_PressedConnectButton")));
 		}
 
 		[Theory]
@@ -308,9 +308,9 @@ namespace Game.Tests
 			using var h = new Harness();
 			var g = Launch(h);
 			h.Run("click " + Menu + "Button FB", "frames 5");
-			Assert.Equal(1, PlayerPrefs.GetInt(V("FB_PressedConnectButton")));
+			Assert.Equal(1, PlayerPrefs.GetInt(SaveKey("FB_PressedConnectButton")));
 			h.Run("click " + Menu + "Button FB", "frames " + frames, "send FacebookReceiver OnGetScoresError boom", "frames 5");
-			Assert.Equal(0, PlayerPrefs.GetInt(V("FB_PressedConnectButton")));
+			Assert.Equal(0, PlayerPrefs.GetInt(SaveKey("FB_PressedConnectButton")));
 			Assert.Equal(Common(Message.Common_msg.FB_LOGIN), Text(g, Menu + "Label FB Ranking"));
 			Assert.Equal(frames == 1 ? "" : "1 Ben Carter 3120 m", Rows(g).Split(',')[0]);
 		}
@@ -321,7 +321,7 @@ namespace Game.Tests
 		public void Achievements_UnlockAtTheirThresholds_PageViewOnlyTheFirstTime()
 		{
 			using var h = new Harness();
-			var g = Launch(h, new Dictionary<string, int> { ["9999_GP_LOGINED"] = 1, ["9999_RegisterFlag"] = 1, ["9999_FB_PressedConnectButton"] = 1,
+			Launch(h, new Dictionary<string, int> { ["9999_GP_LOGINED"] = 1, ["9999_RegisterFlag"] = 1, ["9999_FB_PressedConnectButton"] = 1,
 				["myRecord"] = 1000, ["DownStepNum"] = 1000, ["TotalPlayNum"] = 8 },
 				Graph(User(1, "Me", true, 1000), User(2, "A", true, 30), User(3, "B", true, 5000), User(4, "C", true, 6000)));
 			h.Run("frames 10");   // reconnects: 3 friends
@@ -348,7 +348,7 @@ namespace Game.Tests
 		public void ButtonPush_IgnoredWhileLocked_UntilTheHandlerReleasesIt()
 		{
 			using var h = new Harness();
-			var g = Launch(h);
+			Launch(h);
 			h.Run("click " + Menu + "Button Recommend", "click " + Menu + "Button Recommend", "frames 1");
 			Assert.Equal(1, Count(h, "ads/pickuplist"));
 			h.Run("click " + UI + "RecommendApp/Button Close", "frames 2", "click " + Menu + "Button Recommend", "frames 1");

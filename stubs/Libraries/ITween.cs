@@ -84,7 +84,7 @@ public class iTween : MonoBehaviour
 		started = true;
 		if (kind != Kind.Value)
 			foreach (iTween other in GetComponents<iTween>())
-				if (other != this && other.started && !other.done && Sort(other.kind) == Sort(kind)) other.End();
+				if (other != this && other.started && !other.done && Family(other.kind) == Family(kind)) other.End();
 		Transform tr = transform;
 		switch (kind)
 		{
@@ -124,7 +124,7 @@ public class iTween : MonoBehaviour
 
 	static float Turn(float d) { d %= 360f; return d > 180f ? d - 360f : d < -180f ? d + 360f : d; }
 
-	static int Sort(Kind k) { return k == Kind.MoveBy ? (int)Kind.Move : k == Kind.RotateBy ? (int)Kind.Rotate : (int)k; }
+	static Kind Family(Kind k) { return k == Kind.MoveBy ? Kind.Move : k == Kind.RotateBy ? Kind.Rotate : k; }
 
 	/// The Vector3 under `whole` if given, else `basis` with the x, y, z given replacing its axes.
 	Vector3 Axes(Vector3 basis, string whole)
